@@ -1,0 +1,53 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+[System.Serializable]
+public class RelaySceneObject_MeasurementTool : RelaySceneObject
+{
+    public STransform p0, p1;
+    public List<string> p0Attached = new List<string>();
+    public List<string> p1Attached = new List<string>();
+
+    public RelaySceneObject_MeasurementTool(string name) : base(name)
+    {
+    }
+
+    public override string GetPrefabPath()
+    {
+        return "RelaySceneMeasurementTool";
+    }
+
+    public override bool Dirty
+    {
+        get
+        {
+            if (base.Dirty) return true;
+            MeasurementTool tool = mono.GetComponent<MeasurementTool>();
+            if (!this.p0.Equals(tool.endpoints[0].transform, true)) return true;
+            if (!this.p1.Equals(tool.endpoints[1].transform, true)) return true;
+            return false;
+        }
+    }
+
+    public override Hashtable Data
+    {
+        get
+        {
+            Hashtable data = base.Data;
+            data["p0"] = p0.Data;
+            data["p0Attached"] = p0Attached.ToArray();
+            data["p1"] = p1.Data;
+            data["p1Attached"] = p1Attached.ToArray();
+            return data;
+        }
+        set
+        {
+            base.Data = value;
+            p0 = new STransform((Hashtable)value["p0"]);
+            p0Attached = new List<string>((string[])value["p0Attached"]);
+            p1 = new STransform((Hashtable)value["p1"]);
+            p1Attached = new List<string>((string[])value["p1Attached"]);
+        }
+    }
+}
