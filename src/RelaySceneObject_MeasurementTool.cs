@@ -5,7 +5,7 @@ using UnityEngine;
 [System.Serializable]
 public class RelaySceneObject_MeasurementTool : RelaySceneObject
 {
-    public STransform p0, p1;
+    public STransform p0 = STransform.zero, p1 = STransform.zero;
     public List<string> p0Attached = new List<string>();
     public List<string> p1Attached = new List<string>();
 

@@ -1,0 +1,5 @@
+namespace BeamNetworking {
+    // Anything that registers with BeamView.AddCallbackTarget.
+    public interface IBeamViewCallback {
+    }
+}

@@ -1,0 +1,5 @@
+namespace BeamNetworking {
+    public interface IOnBeamViewOwnerChange : IBeamViewCallback {
+        void OnOwnerChange(Player newOwner, Player previousOwner);
+    }
+}

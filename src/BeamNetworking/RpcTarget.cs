@@ -1,0 +1,8 @@
+namespace BeamNetworking {
+    public enum RpcTarget {
+        All,
+        Others,
+        AllBuffered,
+        OthersBuffered
+    }
+}

@@ -1,0 +1,6 @@
+namespace BeamNetworking {
+    public enum ViewSynchronization {
+        Off,
+        UnreliableOnChange
+    }
+}

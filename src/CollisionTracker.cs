@@ -1,0 +1,26 @@
+using System;
+using UnityEngine;
+
+public class CollisionTrackerEventArgs : EventArgs
+{
+    public Collider collider;
+}
+
+/// <summary>
+/// Passes this object's trigger messages on to listeners elsewhere (CollisionDetector).
+/// </summary>
+public class CollisionTracker : MonoBehaviour
+{
+    public event EventHandler<CollisionTrackerEventArgs> TriggerEnter;
+    public event EventHandler<CollisionTrackerEventArgs> TriggerExit;
+
+    private void OnTriggerEnter(Collider other)
+    {
+        TriggerEnter?.Invoke(this, new CollisionTrackerEventArgs { collider = other });
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        TriggerExit?.Invoke(this, new CollisionTrackerEventArgs { collider = other });
+    }
+}

@@ -1,0 +1,6 @@
+public enum RelayNetworkPlayerStatus
+{
+    Joining,
+    Paused,
+    Active
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// On each simulated hand: whether the keyboard currently drives this hand's controller buttons.
+public class SDK_PSimControllerSimulator : MonoBehaviour
+{
+    public bool selected;
+}

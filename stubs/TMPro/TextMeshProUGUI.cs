@@ -1,0 +1,7 @@
+// Stand-in for TextMeshProUGUI (TMPro): UI text.
+namespace TMPro
+{
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for BaseEventData (UnityEngine.EventSystems): data passed to event handlers.
+namespace UnityEngine.EventSystems
+{
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+
+        public EventSystem eventSystem { get; }
+    }
+}

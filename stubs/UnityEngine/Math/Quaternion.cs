@@ -1,0 +1,140 @@
+// Stand-in for Quaternion (UnityEngine): rotations with Unity's ZXY Euler convention (degrees).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Quaternion
+    {
+        public float x, y, z, w;
+
+        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
+
+        // Rotates about Z, then X, then Y: q = qY * qX * qZ.
+        public static Quaternion Euler(float x, float y, float z)
+        {
+            double hx = x * Math.PI / 360, hy = y * Math.PI / 360, hz = z * Math.PI / 360;
+            double sx = Math.Sin(hx), cx = Math.Cos(hx), sy = Math.Sin(hy), cy = Math.Cos(hy), sz = Math.Sin(hz), cz = Math.Cos(hz);
+            return new Quaternion((float)(sx * cy * cz + cx * sy * sz), (float)(cx * sy * cz - sx * cy * sz),
+                (float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
+        }
+
+        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+
+        // Degrees in [0, 360), read from the rotation matrix R = Ry * Rx * Rz.
+        public Vector3 eulerAngles
+        {
+            get
+            {
+                double qx = x, qy = y, qz = z, qw = w;
+                double m12 = 2 * (qy * qz - qw * qx), ex, ey, ez;
+                if (Math.Abs(m12) < 0.9999999)
+                {
+                    ex = Math.Asin(-m12);
+                    ey = Math.Atan2(2 * (qx * qz + qw * qy), 1 - 2 * (qx * qx + qy * qy));
+                    ez = Math.Atan2(2 * (qx * qy + qw * qz), 1 - 2 * (qx * qx + qz * qz));
+                }
+                else
+                {
+                    // Gimbal lock (pitch ±90): the roll is folded into the yaw.
+                    ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
+                    ey = Math.Atan2(-2 * (qx * qz - qw * qy), 1 - 2 * (qy * qy + qz * qz));
+                    ez = 0;
+                }
+                return new Vector3(Deg360(ex), Deg360(ey), Deg360(ez));
+            }
+            set => this = Euler(value);
+        }
+
+        static float Deg360(double rad)
+        {
+            double d = rad * 180 / Math.PI % 360;
+            float f = (float)(d < 0 ? d + 360 : d);
+            return f >= 360f ? 0f : f;
+        }
+
+        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        {
+            Vector3 n = axis.normalized;
+            double h = angle * Math.PI / 360;
+            float s = (float)Math.Sin(h);
+            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
+        }
+
+        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
+
+        // Yaw and pitch from the forward direction, then the roll that brings up closest to upwards.
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            Vector3 f = forward.normalized;
+            if (f == Vector3.zero) return identity;
+            float pitch = -(float)Math.Asin(Mathf.Clamp(f.y, -1f, 1f)) * Mathf.Rad2Deg, yaw = Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg;
+            Quaternion q = Euler(pitch, yaw, 0f);
+            Vector3 r = Vector3.Cross(upwards, f);
+            if (r.sqrMagnitude < 1e-12f) return q;
+            Vector3 u = Vector3.Cross(f, r.normalized), u0 = q * Vector3.up;
+            return Euler(pitch, yaw, Mathf.Atan2(Vector3.Dot(Vector3.Cross(u0, u), f), Vector3.Dot(u0, u)) * Mathf.Rad2Deg);
+        }
+
+        public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+
+        public static float Angle(Quaternion a, Quaternion b)
+        {
+            float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
+            return d > 1f - 1e-6f ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
+        }
+
+        public static Quaternion Inverse(Quaternion q)
+        {
+            float n = Dot(q, q);
+            return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+        }
+
+        public static Quaternion Normalize(Quaternion q)
+        {
+            float m = (float)Math.Sqrt(Dot(q, q));
+            return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+        }
+
+        public void Normalize() => this = Normalize(this);
+        public Quaternion normalized => Normalize(this);
+
+        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            float s = Dot(a, b) < 0 ? -t : t, r = 1 - t;
+            return Normalize(new Quaternion(a.x * r + b.x * s, a.y * r + b.y * s, a.z * r + b.z * s, a.w * r + b.w * s));
+        }
+
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            double d = Dot(a, b), sign = 1;
+            if (d < 0) { d = -d; sign = -1; }
+            if (d > 0.9995) return Lerp(a, b, t);
+            double th = Math.Acos(d), st = Math.Sin(th), ka = Math.Sin((1 - t) * th) / st, kb = sign * Math.Sin(t * th) / st;
+            return new Quaternion((float)(a.x * ka + b.x * kb), (float)(a.y * ka + b.y * kb), (float)(a.z * ka + b.z * kb), (float)(a.w * ka + b.w * kb));
+        }
+
+        // a * b applies b first, then a.
+        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
+            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+            a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
+            a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
+            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+
+        public static Vector3 operator *(Quaternion q, Vector3 v)
+        {
+            // v' = v + 2w(u x v) + 2u x (u x v)
+            Vector3 u = new Vector3(q.x, q.y, q.z), t = 2f * Vector3.Cross(u, v);
+            return v + q.w * t + Vector3.Cross(u, t);
+        }
+
+        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
+        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for VRTK (VRTK): teleports the loaded setup's play area, raising Teleporting and Teleported.
+using UnityEngine;
+
+namespace VRTK
+{
+    public struct DestinationMarkerEventArgs
+    {
+        public Vector3 destinationPosition;
+        public Quaternion? destinationRotation;
+    }
+
+    public delegate void TeleportEventHandler(object sender, DestinationMarkerEventArgs e);
+
+    public class VRTK_BasicTeleport : MonoBehaviour
+    {
+        public event TeleportEventHandler Teleporting;
+        public event TeleportEventHandler Teleported;
+
+        public virtual void ForceTeleport(Vector3 destinationPosition, Quaternion? destinationRotation = null)
+        {
+            DestinationMarkerEventArgs e = new DestinationMarkerEventArgs { destinationPosition = destinationPosition, destinationRotation = destinationRotation };
+            Teleporting?.Invoke(this, e);
+            Transform playArea = VRTK_DeviceFinder.PlayAreaTransform();
+            if (playArea != null)
+            {
+                playArea.position = destinationPosition;
+                if (destinationRotation.HasValue)
+                {
+                    playArea.rotation = destinationRotation.Value;
+                }
+            }
+            Teleported?.Invoke(this, e);
+        }
+    }
+}
