@@ -137,7 +137,9 @@ public class Popup_Input : MonoBehaviour
 
     private void ButtonSelected(Button selectedButton)
     {
-        tcs.SetResult(selectedButton);
+        // Cleared first: SetResult can run ShowPopup on at once, which sets a new source after a blank submit.
+        TaskCompletionSource<Button> selected = tcs;
         tcs = null;
+        selected.SetResult(selectedButton);
     }
 }

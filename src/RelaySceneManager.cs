@@ -40,7 +40,8 @@ public class RelaySceneManager : MonoBehaviourBeamCallbacks
     private CancellationTokenSource cts;
 
     /// <summary>
-    /// True only if a project folder is set and every project model has a loaded GameObject.
+    /// True only if a project folder is set and every project model has a loaded GameObject
+    /// (matched by name, as a model kept from the previous project is another instance).
     /// </summary>
     public bool ProjectIsLoaded
     {
@@ -52,7 +53,7 @@ public class RelaySceneManager : MonoBehaviourBeamCallbacks
             }
             foreach (RelayModel model in currentProject.models)
             {
-                if (model.GameObject == null)
+                if (GetLoadedModel(model.name)?.GameObject == null)
                 {
                     return false;
                 }
@@ -515,7 +516,10 @@ public class RelaySceneManager : MonoBehaviourBeamCallbacks
 
         // Only removes the object from the scene data; the Mono's GameObject is not destroyed
         // here.
-        instance.currentScene.RemoveSceneObject(sceneObject);
+        // Destruction comes at the end of the frame, when the scene may be closed (null) or
+        // reloaded (new objects with the same IDs), so only this very object is removed.
+        if (ReferenceEquals(instance.currentScene?.GetSceneObject(sceneObject.ID), sceneObject))
+            instance.currentScene.RemoveSceneObject(sceneObject);
 
         SceneObjectDestroyed?.Invoke(sceneObject);
     }

@@ -74,6 +74,11 @@ namespace VRTK
             {
                 gameObject.AddComponent<Rigidbody>().isKinematic = true;
             }
+            // As VRTK, the touch collider container is marked as a controller part of the player.
+            if (customColliderContainer != null && customColliderContainer.GetComponent<VRTK_PlayerObject>() == null)
+            {
+                customColliderContainer.AddComponent<VRTK_PlayerObject>().objectType = VRTK_PlayerObject.ObjectTypes.Controller;
+            }
             TouchFromContacts();
         }
 

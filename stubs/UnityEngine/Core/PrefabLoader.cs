@@ -136,7 +136,7 @@ internal static class PrefabLoader
         return typeof(Component).IsAssignableFrom(want) ? t.m_GO.GetComponent(want) : t.m_GO;
     }
 
-    // Exact full name first, then simple name (non-framework assemblies).
+    // Exact full name first, then simple name of a component type (non-framework assemblies).
     internal static Type FindType(string name)
     {
         lock (types)
@@ -151,7 +151,7 @@ internal static class PrefabLoader
                 if (an.StartsWith("System") || an.StartsWith("Microsoft") || an == "mscorlib" || an == "netstandard") continue;
                 Type[] ts;
                 try { ts = a.GetTypes(); } catch (ReflectionTypeLoadException e) { ts = e.Types; }
-                found = Array.Find(ts, x => x != null && x.Name == name);
+                found = Array.Find(ts, x => x != null && x.Name == name && typeof(Component).IsAssignableFrom(x));
                 if (found != null) return types[name] = found;
             }
             throw new TypeLoadException("Type not found: " + name);
