@@ -11,15 +11,6 @@ public class NetworkUserManager : MonoBehaviourBeamCallbacks
     public Quaternion rot = Quaternion.identity;
     public string playerPrefab = "RelayNetworkPlayer";
 
-    protected virtual void Start()
-    {
-        // The room may have been joined before this was enabled.
-        if (BeamNetwork.InRoom && localUser == null)
-        {
-            OnJoinedRoom();
-        }
-    }
-
     public override void OnJoinedRoom()
     {
         base.OnJoinedRoom();

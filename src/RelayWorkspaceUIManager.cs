@@ -46,16 +46,6 @@ public class RelayWorkspaceUIManager : MonoBehaviourBeamCallbacks
         }
     }
 
-    public override void OnJoinedRoom()
-    {
-        base.OnJoinedRoom();
-        // A project opened before the room was joined is shared now.
-        if (RelaySceneManager.instance.ProjectIsLoaded)
-        {
-            OnProjectLoaded(RelaySceneManager.instance.currentProject);
-        }
-    }
-
     protected virtual void OnProjectLoaded(RelayProject project)
     {
         if (BeamNetwork.InRoom && BeamNetwork.IsMasterClient)

@@ -14,9 +14,6 @@ namespace DG.Tweening
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
             Add(new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
 
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
-            Add(new TweenerCore<Vector3>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t));
-
         public static Tweener To(DOGetter<Color> getter, DOSetter<Color> setter, Color endValue, float duration) =>
             Add(new TweenerCore<Color>(getter, setter, endValue, duration,
                 (a, b, t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t)));
@@ -28,14 +25,6 @@ namespace DG.Tweening
         }
 
         public static bool IsTweening(object targetOrId) => tweens.Exists(t => t.active && t.target == targetOrId);
-
-        public static int Kill(object targetOrId, bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in tweens.ToArray())
-                if (t.active && t.target == targetOrId) { t.Kill(complete); n++; }
-            return n;
-        }
 
         // Called by the engine loop after LateUpdate.
         internal static void ManualUpdate(float deltaTime)

@@ -5,10 +5,6 @@ namespace DG.Tweening
 {
     public enum LoopType { Restart, Yoyo, Incremental }
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic }
-
-    public delegate void TweenCallback();
-
     public abstract class Tween
     {
         public object target;
@@ -17,12 +13,8 @@ namespace DG.Tweening
         internal float duration;
         internal int loops = 1;
         internal LoopType loopType;
-        internal Ease ease = Ease.Linear;
-        internal TweenCallback onComplete;
         float elapsed;
         bool started;
-
-        public bool IsActive() => active;
 
         public void Kill(bool complete = false)
         {
@@ -55,28 +47,13 @@ namespace DG.Tweening
         {
             if (!started) { started = true; Startup(); }
             Apply(Math.Max(loops, 1) - 1, 1f);
-            onComplete?.Invoke();
         }
 
         // Sets the value for time t (0..1) of loop k: Yoyo plays odd loops backwards, Incremental adds a span per loop.
         void Apply(int k, float t)
         {
-            float e = Eval(loopType == LoopType.Yoyo && k % 2 == 1 ? 1f - t : t);
+            float e = loopType == LoopType.Yoyo && k % 2 == 1 ? 1f - t : t;
             Set(loopType == LoopType.Incremental ? k + e : e);
-        }
-
-        float Eval(float t)
-        {
-            switch (ease)
-            {
-                case Ease.InQuad: return t * t;
-                case Ease.OutQuad: return t * (2f - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-                default: return t;
-            }
         }
 
         // Reads the start value through the getter.

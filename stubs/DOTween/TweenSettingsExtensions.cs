@@ -16,17 +16,5 @@ namespace DG.Tweening
             t.target = target;
             return t;
         }
-
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
-        {
-            t.ease = ease;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            return t;
-        }
     }
 }

@@ -9,18 +9,11 @@ namespace TMPro
     public class TMP_InputField : Selectable
     {
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
         [SerializeField] TMP_Text m_TextComponent;
         [SerializeField] Graphic m_Placeholder;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] SubmitEvent m_OnSubmit = new SubmitEvent();
-
-        public TMP_Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
 
         // As TMP: null becomes "", an unchanged value raises nothing; the placeholder shows while empty.
         public string text

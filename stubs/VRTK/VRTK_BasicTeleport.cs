@@ -5,8 +5,6 @@ namespace VRTK
 {
     public struct DestinationMarkerEventArgs
     {
-        public Vector3 destinationPosition;
-        public Quaternion? destinationRotation;
     }
 
     public delegate void TeleportEventHandler(object sender, DestinationMarkerEventArgs e);
@@ -18,7 +16,7 @@ namespace VRTK
 
         public virtual void ForceTeleport(Vector3 destinationPosition, Quaternion? destinationRotation = null)
         {
-            DestinationMarkerEventArgs e = new DestinationMarkerEventArgs { destinationPosition = destinationPosition, destinationRotation = destinationRotation };
+            DestinationMarkerEventArgs e = new DestinationMarkerEventArgs();
             Teleporting?.Invoke(this, e);
             Transform playArea = VRTK_DeviceFinder.PlayAreaTransform();
             if (playArea != null)

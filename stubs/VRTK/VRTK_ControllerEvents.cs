@@ -9,8 +9,6 @@ namespace VRTK
     public struct ControllerInteractionEventArgs
     {
         public float buttonPressure;
-        public Vector2 touchpadAxis;
-        public float touchpadAngle;
     }
 
     public delegate void ControllerInteractionEventHandler(object sender, ControllerInteractionEventArgs e);
@@ -57,9 +55,7 @@ namespace VRTK
         public virtual Args SetControllerEvent(ref bool buttonBool, bool value = false, float buttonPressure = 0f)
         {
             buttonBool = value;
-            // Angle of the touchpad axis in degrees clockwise from up (0..360).
-            float angle = MathF.Atan2(touchpadAxis.x, touchpadAxis.y) * 180f / MathF.PI;
-            return new Args { buttonPressure = buttonPressure, touchpadAxis = touchpadAxis, touchpadAngle = angle < 0f ? angle + 360f : angle };
+            return new Args { buttonPressure = buttonPressure };
         }
 
         // startEvent: the alias's press/start event, else its release/end event.

@@ -42,7 +42,6 @@ namespace VRTK
         public virtual bool IsGrabbed() => grabbingObject != null;
         public virtual bool IsInSnapDropZone() => storedSnapDropZone != null;
         public virtual GameObject GetGrabbingObject() => grabbingObject;
-        public virtual List<GameObject> GetTouchingObjects() => touchingObjects;
         public virtual VRTK_SnapDropZone GetStoredSnapDropZone() => storedSnapDropZone;
 
         // The state put back on release or unsnap.

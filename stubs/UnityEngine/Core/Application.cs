@@ -1,7 +1,4 @@
-// Stand-in for Application (UnityEngine): version, paths and the log event.
-using System;
-using System.IO;
-
+// Stand-in for Application (UnityEngine): version and the log event.
 namespace UnityEngine;
 
 public static class Application
@@ -10,8 +7,6 @@ public static class Application
     public static event LogCallback logMessageReceived;
 
     public static string version => "1.0.0";
-    public static bool isPlaying => true;
-    public static string persistentDataPath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Relay");
 
     internal static void Log(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
 }

@@ -1,6 +1,4 @@
-// Stand-in for Component (UnityEngine): attached to a GameObject; forwards name/tag/search/messages to it.
-using System;
-
+// Stand-in for Component (UnityEngine): attached to a GameObject; forwards name/tag/search to it.
 namespace UnityEngine;
 
 public class Component : Object
@@ -12,18 +10,11 @@ public class Component : Object
     public Transform transform => m_GO.m_Transform;
     public override string name { get => m_GO.name; set => m_GO.name = value; }
     public string tag { get => m_GO.tag; set => m_GO.tag = value; }
-    public bool CompareTag(string tag) => m_GO.CompareTag(tag);
 
     public T GetComponent<T>() => m_GO.GetComponent<T>();
-    public Component GetComponent(Type type) => m_GO.GetComponent(type);
     public bool TryGetComponent<T>(out T component) => m_GO.TryGetComponent(out component);
     public T[] GetComponents<T>() => m_GO.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => m_GO.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GO.GetComponentsInChildren<T>(includeInactive);
     public T GetComponentInParent<T>(bool includeInactive = false) => m_GO.GetComponentInParent<T>(includeInactive);
-    public T[] GetComponentsInParent<T>(bool includeInactive = false) => m_GO.GetComponentsInParent<T>(includeInactive);
-
-    public void SendMessage(string methodName, SendMessageOptions options) => m_GO.SendMessage(methodName, null, options);
-    public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        => m_GO.SendMessage(methodName, value, options);
 }

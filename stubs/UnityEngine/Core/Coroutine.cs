@@ -9,7 +9,6 @@ public sealed class Coroutine : YieldInstruction
 {
     internal static readonly List<Coroutine> all = new List<Coroutine>();
     internal MonoBehaviour owner;
-    internal IEnumerator root;
     internal bool done;
     readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
     object wait;
@@ -23,7 +22,7 @@ public sealed class Coroutine : YieldInstruction
             Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
             return null;
         }
-        var co = new Coroutine { owner = mb, root = routine };
+        var co = new Coroutine { owner = mb };
         co.stack.Push(routine);
         all.Add(co);
         co.Step();

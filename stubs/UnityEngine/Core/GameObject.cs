@@ -13,7 +13,6 @@ public sealed class GameObject : Object
     internal Scene.Rec rec;
     internal bool m_Active = true;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name)
     {
         this.name = name;
@@ -31,7 +30,6 @@ public sealed class GameObject : Object
     public GameObject gameObject => this;
     public string tag { get; set; } = "Untagged";
     public int layer { get; set; }
-    public bool CompareTag(string t) => tag == t;
     public Scene scene => new Scene { rec = m_Transform.root.gameObject.rec };
     public bool activeSelf => m_Active;
     public bool activeInHierarchy => m_Active && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GO.activeInHierarchy);
@@ -70,7 +68,6 @@ public sealed class GameObject : Object
     public T GetComponentInChildren<T>(bool includeInactive = false) => First(Down<T>(includeInactive, false, true));
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Down<T>(includeInactive, false, false).ToArray();
     public T GetComponentInParent<T>(bool includeInactive = false) => First(Up<T>(true, true));
-    public T[] GetComponentsInParent<T>(bool includeInactive = false) => Up<T>(includeInactive, false).ToArray();
 
     static T First<T>(List<T> l) => l.Count > 0 ? l[0] : default;
 
@@ -102,7 +99,6 @@ public sealed class GameObject : Object
         return res;
     }
 
-    public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
     public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
     {
         if (isAsset || destroyed || !activeInHierarchy) return;

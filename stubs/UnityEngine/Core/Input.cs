@@ -1,4 +1,4 @@
-// Stand-in for Input (UnityEngine): key/mouse/axis state set by the host (Input.SetKey, SetAxis, SetMousePosition).
+// Stand-in for Input (UnityEngine): key/axis state set by the host (Input.SetKey, SetAxis).
 using System.Collections.Generic;
 
 namespace UnityEngine;
@@ -14,9 +14,6 @@ public static class Input
     public static bool GetKey(KeyCode key) => held.Contains(key);
     public static bool GetKeyDown(KeyCode key) => down.ContainsKey(key);
     public static bool GetKeyUp(KeyCode key) => up.ContainsKey(key);
-    public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-    public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-    public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
     public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0f;
 
     // Host API. A press/release is reported by GetKeyDown/GetKeyUp until the end of the next frame.
@@ -25,7 +22,6 @@ public static class Input
         if (pressed ? held.Add(key) : held.Remove(key)) (pressed ? down : up)[key] = Time.frameCount + 1;
     }
     public static void SetAxis(string axisName, float value) => axes[axisName] = value;
-    public static void SetMousePosition(Vector3 position) => mousePosition = position;
 
     internal static void EndFrame()
     {

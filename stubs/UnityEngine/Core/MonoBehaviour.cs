@@ -11,12 +11,4 @@ public class MonoBehaviour : Behaviour
     {
         if (routine != null && routine.owner == this) routine.done = true;
     }
-
-    public void StopCoroutine(IEnumerator routine)
-    {
-        foreach (var co in Coroutine.all)
-            if (co.owner == this && co.root == routine) co.done = true;
-    }
-
-    public void StopAllCoroutines() => Coroutine.StopAll(this);
 }

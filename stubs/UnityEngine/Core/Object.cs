@@ -32,13 +32,9 @@ public class Object
     {
         if (!(obj is null)) EngineHost.pendingDestroy.Add((obj, Time.timeAsDouble + t));
     }
-    public static void DestroyImmediate(Object obj) => Lifecycle.DestroyNow(obj);
-    public static void DontDestroyOnLoad(Object target) { }
 
     public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null);
     public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null);
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        => (T)Cloner.Clone(original, parent, worldPositionStays, null);
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         => (T)Cloner.Clone(original, null, false, (position, rotation));
 

@@ -13,7 +13,6 @@ public static class SceneManager
     static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
     static readonly List<(string name, LoadSceneMode mode, AsyncOperation op)> pending = new List<(string, LoadSceneMode, AsyncOperation)>();
 
-    public static int sceneCount => scenes.Count;
     public static Scene GetActiveScene() => new Scene { rec = active };
     public static Scene GetSceneByName(string name) => new Scene { rec = scenes.Find(s => s.name == name) };
 
@@ -34,7 +33,7 @@ public static class SceneManager
 
     static Scene.Rec NewScene(string name)
     {
-        var rec = new Scene.Rec { name = name, loaded = true };
+        var rec = new Scene.Rec { name = name };
         scenes.Add(rec);
         return rec;
     }

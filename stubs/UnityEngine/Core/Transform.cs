@@ -19,7 +19,6 @@ public class Transform : Component, IEnumerable
     public Vector3 localPosition { get => lp; set => lp = value; }
     public Quaternion localRotation { get => lr; set => lr = value; }
     public Vector3 localScale { get => ls; set => ls = value; }
-    public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 
     public Vector3 position
     {
@@ -59,7 +58,6 @@ public class Transform : Component, IEnumerable
         return Div(Quaternion.Inverse(lr) * (p - lp), ls);
     }
     public Vector3 TransformDirection(Vector3 d) => rotation * d;
-    public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
     internal static Vector3 Div(Vector3 a, Vector3 b)
         => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
@@ -71,22 +69,8 @@ public class Transform : Component, IEnumerable
     }
     public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         => position += relativeTo == Space.World ? translation : TransformDirection(translation);
-    public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) => Rotate(Quaternion.Euler(eulers), relativeTo);
-    public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self) => Rotate(Quaternion.AngleAxis(angle, axis), relativeTo);
-    void Rotate(Quaternion q, Space relativeTo)
-    {
-        if (relativeTo == Space.Self) lr = lr * q; else rotation = q * rotation;
-    }
-    public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-    public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-    public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-    {
-        var d = worldPosition - position;
-        if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
-    }
 
     public Transform root => m_Parent == null ? this : m_Parent.root;
-    public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
     public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     public bool IsChildOf(Transform parent)

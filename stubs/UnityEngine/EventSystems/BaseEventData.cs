@@ -3,8 +3,6 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-
-        public EventSystem eventSystem { get; }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 }

@@ -10,12 +10,8 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public List<GameObject> hovered = new List<GameObject>();
-        public Vector2 position;
         public Vector2 delta;
-        public Vector2 pressPosition;
         public Vector2 scrollDelta;
         public InputButton button;
-        public GameObject pointerEnter;
-        public GameObject pointerPress;
     }
 }

@@ -55,16 +55,6 @@ namespace UnityEngine
             return f >= 360f ? 0f : f;
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            double h = angle * Math.PI / 360;
-            float s = (float)Math.Sin(h);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
-        }
-
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
         // Yaw and pitch from the forward direction, then the roll that brings up closest to upwards.
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -90,32 +80,6 @@ namespace UnityEngine
         {
             float n = Dot(q, q);
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
-        }
-
-        public static Quaternion Normalize(Quaternion q)
-        {
-            float m = (float)Math.Sqrt(Dot(q, q));
-            return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-
-        public void Normalize() => this = Normalize(this);
-        public Quaternion normalized => Normalize(this);
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float s = Dot(a, b) < 0 ? -t : t, r = 1 - t;
-            return Normalize(new Quaternion(a.x * r + b.x * s, a.y * r + b.y * s, a.z * r + b.z * s, a.w * r + b.w * s));
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double d = Dot(a, b), sign = 1;
-            if (d < 0) { d = -d; sign = -1; }
-            if (d > 0.9995) return Lerp(a, b, t);
-            double th = Math.Acos(d), st = Math.Sin(th), ka = Math.Sin((1 - t) * th) / st, kb = sign * Math.Sin(t * th) / st;
-            return new Quaternion((float)(a.x * ka + b.x * kb), (float)(a.y * ka + b.y * kb), (float)(a.z * ka + b.z * kb), (float)(a.w * ka + b.w * kb));
         }
 
         // a * b applies b first, then a.

@@ -1,4 +1,4 @@
-// Stand-in for Vector4 (UnityEngine): float 4D vector (matrix columns, colour conversions).
+// Stand-in for Vector4 (UnityEngine): float 4D vector (prefab field values).
 namespace UnityEngine
 {
     public struct Vector4
@@ -6,8 +6,5 @@ namespace UnityEngine
         public float x, y, z, w;
 
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-        public static implicit operator Vector4(Vector3 v) => new Vector4(v.x, v.y, v.z, 0f);
-        public static implicit operator Vector3(Vector4 v) => new Vector3(v.x, v.y, v.z);
     }
 }

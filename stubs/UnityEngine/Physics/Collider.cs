@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
-        public Bounds bounds => TryWorldBounds(out Bounds b) ? b : new Bounds(transform.position, Vector3.zero);
-
         // The shape's box in local space (center, size); false when there is no shape.
         internal virtual bool LocalBox(out Vector3 center, out Vector3 size)
         {

@@ -3,8 +3,5 @@ namespace UnityEngine
 {
     public class Collision
     {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
 
         internal override bool LocalBox(out Vector3 c, out Vector3 s)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Physics (UnityEngine): raycasts, sphere overlaps and trigger contacts (no dynamics).
+// Stand-in for Physics (UnityEngine): raycasts and trigger contacts (no dynamics).
 using System.Collections.Generic;
 using QTI = UnityEngine.QueryTriggerInteraction;
 using Pairs = System.Collections.Generic.Dictionary<(int, int), (UnityEngine.Collider, UnityEngine.Collider)>;
@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
         public static bool queriesHitTriggers = true;
 
         // Touching pairs of the last step, keyed by both instance ids (lower first).
@@ -41,10 +40,6 @@ namespace UnityEngine
             return hits.ToArray();
         }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QTI queryTriggerInteraction = QTI.UseGlobal) =>
-            RaycastAll(new Ray(origin, direction), maxDistance, layerMask, queryTriggerInteraction);
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
             QTI queryTriggerInteraction = QTI.UseGlobal)
         {
@@ -53,29 +48,9 @@ namespace UnityEngine
             return hits.Length > 0;
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QTI queryTriggerInteraction = QTI.UseGlobal) =>
-            Raycast(ray, out _, maxDistance, layerMask, queryTriggerInteraction);
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers, QTI queryTriggerInteraction = QTI.UseGlobal) =>
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QTI queryTriggerInteraction = QTI.UseGlobal) =>
-            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask, queryTriggerInteraction);
-
-        // Colliders whose world bounds come within radius of position.
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers,
-            QTI queryTriggerInteraction = QTI.UseGlobal)
-        {
-            List<Collider> found = new List<Collider>();
-            foreach (Collider c in Enabled())
-                if (Queryable(c, layerMask, queryTriggerInteraction) && c.TryWorldBounds(out Bounds b) &&
-                    (b.ClosestPoint(position) - position).sqrMagnitude <= radius * radius)
-                    found.Add(c);
-            return found.ToArray();
-        }
 
         // One fixed step: pairs with a trigger whose world bounds overlap touch. New pairs get
         // OnTriggerEnter, continuing ones OnTriggerStay, pairs gone (or a side disabled, inactive or

@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => parameters[name] = value ? 1f : 0f;
         public bool GetBool(string name) => GetFloat(name) != 0f;
-        public void SetTrigger(string name) => parameters[name] = 1f;
-        public void SetFloat(string name, float value) => parameters[name] = value;
         public float GetFloat(string name) => parameters.TryGetValue(name, out float v) ? v : 0f;
     }
 }

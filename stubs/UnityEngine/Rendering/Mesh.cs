@@ -21,10 +21,6 @@ namespace UnityEngine
             set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); }
         }
 
-        public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])value.Clone(); }
-
-        public Vector2[] uv { get => (Vector2[])m_Uv.Clone(); set => m_Uv = (Vector2[])value.Clone(); }
-
         // All submeshes' triangles in order; setting makes a single submesh.
         public int[] triangles
         {
@@ -42,10 +38,6 @@ namespace UnityEngine
                 for (int i = old; i < value; i++) m_SubMeshes[i] = new int[0];
             }
         }
-
-        public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
-
-        public void SetTriangles(int[] triangles, int submesh) => m_SubMeshes[submesh] = (int[])triangles.Clone();
 
         public void RecalculateBounds() => bounds = BoundsOf(m_Vertices);
 
@@ -106,64 +98,6 @@ namespace UnityEngine
             var b = new Bounds(points.Count > 0 ? points[0] : Vector3.zero, Vector3.zero);
             foreach (Vector3 p in points) b.Encapsulate(p);
             return b;
-        }
-
-        // Unit meshes for GameObject.CreatePrimitive, sized and wound like Unity's built-ins.
-        internal static Mesh CreatePrimitiveMesh(PrimitiveType type)
-        {
-            var v = new List<Vector3>();
-            var uv = new List<Vector2>();
-            var t = new List<int>();
-            const float Tau = 2f * MathF.PI;
-            switch (type)
-            {
-                case PrimitiveType.Cube:
-                    foreach (Vector3 n in new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back })
-                    {
-                        Vector3 a = n.x != 0 ? Vector3.forward : Vector3.right, b = Vector3.Cross(a, n);
-                        Grid(v, uv, t, 1, 1, (s, r) => n * 0.5f + a * (s - 0.5f) + b * (r - 0.5f));
-                    }
-                    break;
-                case PrimitiveType.Sphere:
-                    Grid(v, uv, t, 12, 8, (s, r) => new Vector3(MathF.Sin(MathF.PI * r) * MathF.Cos(Tau * s), -MathF.Cos(MathF.PI * r), MathF.Sin(MathF.PI * r) * MathF.Sin(Tau * s)) * 0.5f);
-                    break;
-                case PrimitiveType.Capsule:
-                case PrimitiveType.Cylinder:
-                    Grid(v, uv, t, 12, 1, (s, r) => new Vector3(0.5f * MathF.Cos(Tau * s), 2f * r - 1f, 0.5f * MathF.Sin(Tau * s)));
-                    Grid(v, uv, t, 12, 1, (s, r) => new Vector3(0.5f * r * MathF.Cos(-Tau * s), 1f, 0.5f * r * MathF.Sin(-Tau * s)));
-                    Grid(v, uv, t, 12, 1, (s, r) => new Vector3(0.5f * r * MathF.Cos(Tau * s), -1f, 0.5f * r * MathF.Sin(Tau * s)));
-                    break;
-                case PrimitiveType.Plane:
-                    Grid(v, uv, t, 10, 10, (s, r) => new Vector3(10f * s - 5f, 0f, 10f * r - 5f));
-                    break;
-                case PrimitiveType.Quad:
-                    Grid(v, uv, t, 1, 1, (s, r) => new Vector3(s - 0.5f, r - 0.5f, 0f));
-                    break;
-            }
-            var mesh = new Mesh { name = type.ToString(), m_Vertices = v.ToArray(), m_Uv = uv.ToArray(), m_SubMeshes = new[] { t.ToArray() } };
-            mesh.RecalculateNormals();
-            mesh.RecalculateBounds();
-            return mesh;
-        }
-
-        // (nu+1)x(nv+1) vertices at f(s, r), s and r in 0..1; faces point along Cross(df/dr, df/ds),
-        // i.e. they are clockwise seen from that side, as Unity wants for front faces.
-        static void Grid(List<Vector3> v, List<Vector2> uv, List<int> t, int nu, int nv, Func<float, float, Vector3> f)
-        {
-            int o = v.Count;
-            for (int j = 0; j <= nv; j++)
-                for (int i = 0; i <= nu; i++)
-                {
-                    float s = (float)i / nu, r = (float)j / nv;
-                    v.Add(f(s, r));
-                    uv.Add(new Vector2(s, r));
-                }
-            for (int j = 0; j < nv; j++)
-                for (int i = 0; i < nu; i++)
-                {
-                    int a = o + j * (nu + 1) + i, c = a + nu + 1;
-                    t.AddRange(new[] { a, c + 1, a + 1, a, c, c + 1 });
-                }
         }
     }
 }

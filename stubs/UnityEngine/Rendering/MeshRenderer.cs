@@ -3,10 +3,5 @@ namespace UnityEngine
 {
     public class MeshRenderer : Renderer
     {
-        internal override Vector3[] WorldPoints()
-        {
-            MeshFilter f = GetComponent<MeshFilter>();
-            return MeshCorners(f != null ? f.sharedMesh : null);
-        }
     }
 }

@@ -54,28 +54,5 @@ namespace UnityEngine
             owned.Add(m);
             return m_Materials[i] = m;
         }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3[] pts = WorldPoints();
-                return pts.Length > 0 ? Mesh.BoundsOf(pts) : new Bounds(transform.position, Vector3.zero);
-            }
-        }
-
-        // World-space points the bounds enclose.
-        internal virtual Vector3[] WorldPoints() => MeshCorners(null);
-
-        internal Vector3[] MeshCorners(Mesh mesh)
-        {
-            if (mesh == null) return new Vector3[0];
-            Bounds b = mesh.bounds;
-            Vector3 c = b.center, e = b.size * 0.5f;
-            var pts = new Vector3[8];
-            for (int i = 0; i < 8; i++)
-                pts[i] = transform.TransformPoint(c + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z));
-            return pts;
-        }
     }
 }

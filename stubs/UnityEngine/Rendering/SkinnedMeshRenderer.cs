@@ -6,7 +6,5 @@ namespace UnityEngine
         [SerializeField] Mesh m_Mesh;
 
         public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
-
-        internal override Vector3[] WorldPoints() => MeshCorners(m_Mesh);
     }
 }

@@ -1,9 +1,7 @@
-// Stand-in for Texture (UnityEngine): base of textures, only a size.
+// Stand-in for Texture (UnityEngine): base of textures.
 namespace UnityEngine
 {
     public class Texture : Object
     {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
     }
 }

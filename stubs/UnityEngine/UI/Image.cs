@@ -1,13 +1,7 @@
-// Stand-in for Image (UnityEngine.UI): sprite graphic with fill amount.
+// Stand-in for Image (UnityEngine.UI): image graphic.
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
-        [SerializeField] Sprite m_Sprite;
-        [SerializeField] float m_FillAmount = 1f;
-
-        public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
-
-        public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
     }
 }

@@ -13,9 +13,6 @@ namespace UnityEngine.UI
         [NonSerialized] bool m_Dragging;
 
         public Transform content { get => m_Content; set => m_Content = value; }
-        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
-        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public float scrollSensitivity { get => m_ScrollSensitivity; set => m_ScrollSensitivity = value; }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {

@@ -1,5 +1,4 @@
 // Stand-in for VRTK (VRTK.GrabAttachMechanics): base of a grab attach mechanic used by VRTK_InteractableObject on grab and release.
-using System;
 using UnityEngine;
 
 namespace VRTK.GrabAttachMechanics
@@ -11,27 +10,12 @@ namespace VRTK.GrabAttachMechanics
         protected bool climbable;
         protected internal bool kinematic;
 
-        [NonSerialized] protected GameObject grabbedObject;
-        [NonSerialized] protected GameObject grabbingObject;
-        [NonSerialized] protected Rigidbody controllerAttachPoint;
-
         protected virtual void Awake() => Initialise();
 
         protected abstract void Initialise();
 
-        public virtual bool StartGrab(GameObject grabbingObject, GameObject givenGrabbedObject, Rigidbody givenControllerAttachPoint)
-        {
-            this.grabbingObject = grabbingObject;
-            grabbedObject = givenGrabbedObject;
-            controllerAttachPoint = givenControllerAttachPoint;
-            return true;
-        }
+        public virtual bool StartGrab(GameObject grabbingObject, GameObject givenGrabbedObject, Rigidbody givenControllerAttachPoint) => true;
 
-        public virtual void StopGrab(bool applyGrabbingObjectVelocity)
-        {
-            grabbingObject = null;
-            grabbedObject = null;
-            controllerAttachPoint = null;
-        }
+        public virtual void StopGrab(bool applyGrabbingObjectVelocity) { }
     }
 }
