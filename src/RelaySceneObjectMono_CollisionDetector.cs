@@ -43,6 +43,7 @@ public class RelaySceneObjectMono_CollisionDetector : RelaySceneObjectMono
         RelaySceneObject_CollisionDetector sceneObject = this.GetSceneObject<RelaySceneObject_CollisionDetector>();
         sceneObject.radius = collisionDetector.Radius;
 
+        sceneObject.attached.Clear();
         foreach(CollisionDetection2 detector in collisionDetector.attachedObjects)
         {
             sceneObject.attached.AddListValue(detector.GetComponent<RelaySceneObjectMono>().sceneObject.ID);

@@ -56,12 +56,14 @@ public class RelaySceneObjectMono_MeasurementTool : RelaySceneObjectMono
         RelaySceneObject_MeasurementTool sceneObject = this.GetSceneObject<RelaySceneObject_MeasurementTool>();
 
         sceneObject.p0.CopyFrom(this.MeasurementTool.endpoints[0].transform, true);
+        sceneObject.p0Attached.Clear();
         foreach (CollisionDetection2 detector in MeasurementTool.endpoints[0].attachedObjects)
         {
             sceneObject.p0Attached.AddListValue(detector.GetComponent<RelaySceneObjectMono>().sceneObject.ID);
         }
 
         sceneObject.p1.CopyFrom(this.MeasurementTool.endpoints[1].transform, true);
+        sceneObject.p1Attached.Clear();
         foreach (CollisionDetection2 detector in MeasurementTool.endpoints[1].attachedObjects)
         {
             sceneObject.p1Attached.AddListValue(detector.GetComponent<RelaySceneObjectMono>().sceneObject.ID);

@@ -152,6 +152,10 @@ public class CollisionDroneTests : WorkspaceTest
         cd = Reload<CollisionDetector>(project);
         Assert.Equal(Id(part), Id(cd.attachedTo));
         Assert.Equal(0.3f, cd.Radius, 4);
+        Grab(cd);
+        Carry(cd, Vector3.left * 3);
+        Release();
+        Assert.Null(Reload<CollisionDetector>(project).attachedTo);
         Assert.Empty(errors);
     }
 
