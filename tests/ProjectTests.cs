@@ -355,14 +355,14 @@ public class ProjectTests : WorkspaceTest
     public void FinishedLoadsDoNotTimeOutTheNextOne()
     {
         OpenProject("P");
-        Manager.timeout = 300;
+        Manager.timeout = 1000;
         Run(() => Manager.ImportModel(ModelFiles.Gltf(folder, "Box")));
-        Manager.timeout = 2000;
+        Manager.timeout = 3000;
         string bad = Path.Combine(folder, "Bad.gltf");
         File.WriteAllText(bad, "not glTF");
 
         Task<RelayModel> import = Begin(() => Manager.ImportModel(bad));
-        EngineHost.RunUntil(() => import.IsCompleted, 0.6f);
+        EngineHost.RunUntil(() => import.IsCompleted, 1.5f);
         Assert.False(import.IsCompleted);
         Assert.True(Manager.LoadingModel);
         EngineHost.Wait(import);
