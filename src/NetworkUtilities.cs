@@ -1,4 +1,3 @@
-using System.Text;
 using UnityEngine;
 using BeamNetworking;
 
@@ -30,12 +29,8 @@ public static class NetworkUtilities
     {
         BeamView view = gameObject.GetComponent<BeamView>();
         if (view != null) return view.ViewID.ToString();
-        StringBuilder path = new StringBuilder(gameObject.name);
-        for (Transform t = gameObject.transform.parent; t != null; t = t.parent)
-        {
-            path.Insert(0, t.name + "/");
-        }
-        return path.ToString();
+        // With no root, the path runs from the scene root down to the object.
+        return SharedMethods.GetPathTo(null, gameObject.transform);
     }
 
     public static GameObject GetObjectFromID(string id)

@@ -61,8 +61,6 @@ public class CollisionDroneTests : WorkspaceTest
         Assert.Empty(errors);
     }
 
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 1e-3f, expected + " " + actual);
-
     static Color MarkerColor(CollisionDetector d) => d.collisionDetectorObject.GetComponent<Renderer>().material.color;
 
     static VRTK_InteractGrab Hand => VRTK_DeviceFinder.GetControllerRightHand().GetComponent<VRTK_InteractGrab>();
@@ -133,7 +131,7 @@ public class CollisionDroneTests : WorkspaceTest
         Assert.Same(part, cd.attachedTo);
         Assert.Equal(Color.white, MarkerColor(cd));
         Move(part, Vector3.right);
-        Near(part.transform.position, cd.transform.position);
+        Near(part.transform.position, cd.transform.position, 1e-3f);
         Grab(cd);
         Assert.Null(cd.attachedTo);
         Assert.Null(cd.customFollow.gameObjectToFollow);
@@ -177,7 +175,7 @@ public class CollisionDroneTests : WorkspaceTest
         for (int i = 0; i < 2; i++)
         {
             Assert.Equal(Id(parts[i]), Id(tool.endpoints[i].attachedTo));
-            Near(poses[i], tool.endpoints[i].transform.localPosition);
+            Near(poses[i], tool.endpoints[i].transform.localPosition, 1e-3f);
         }
         Assert.Empty(errors);
     }
@@ -231,11 +229,11 @@ public class CollisionDroneTests : WorkspaceTest
 
         Vector3 start = drone.transform.position;
         Hold(KeyCode.W, 1);
-        Near(start + Vector3.forward * km.droneSpeed, drone.transform.position);
+        Near(start + Vector3.forward * km.droneSpeed, drone.transform.position, 1e-3f);
         Input.SetKey(KeyCode.LeftShift, true);
         Hold(KeyCode.W, 1);
         Input.SetKey(KeyCode.LeftShift, false);
-        Near(start + Vector3.forward * km.droneSpeed * 2.5f, drone.transform.position);
+        Near(start + Vector3.forward * km.droneSpeed * 2.5f, drone.transform.position, 1e-3f);
 
         Input.SetAxis("Mouse X", 4);
         Frames(1);

@@ -13,9 +13,6 @@ public class InteractionTests : WorkspaceTest
     static GameObject Hand => VRTK_DeviceFinder.GetControllerRightHand();
     static Transform Rig => SDK_PSimInputSimulator.FindInScene().transform;
 
-    static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-4f) =>
-        Assert.True((expected - actual).magnitude < tolerance, $"expected {expected}, got {actual}");
-
     // A 0.1 cube 0.15 ahead of the right hand: the hand's pointer ray meets it and its cursor touches it.
     static GameObject Cube(params Type[] components)
     {

@@ -41,6 +41,9 @@ public abstract class WorkspaceTest : IDisposable
         if (type == LogType.Error || type == LogType.Exception) errors.Add(condition);
     }
 
+    protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-4f) =>
+        Assert.True((expected - actual).magnitude < tolerance, $"expected {expected}, got {actual}");
+
     protected static void Frames(int count, float deltaTime = 1 / 60f) => EngineHost.RunFrames(count, deltaTime);
 
     /// <summary>Starts async program code on the loop's context and runs frames until it ends.</summary>
