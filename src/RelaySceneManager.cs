@@ -132,7 +132,7 @@ public class RelaySceneManager : MonoBehaviourBeamCallbacks
             // from the list, and the rest are unloaded.
             List<RelayModel> toBeDeleted = new List<RelayModel>(loadedModels);
 
-            foreach (RelayModel model in project.models)
+            foreach (RelayModel model in new List<RelayModel>(project.models))
             {
                 if (ModelIsLoaded(model))
                 {

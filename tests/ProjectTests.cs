@@ -60,6 +60,20 @@ public class ProjectTests : WorkspaceTest
         Assert.True(b == null);
         Assert.False(Run(() => Manager.LoadProjectAsync(new RelayProject(second.projectFolder))));
         Assert.Empty(errors);
+
+        // A model that fails to load is removed from the project and the disk; the rest still opens.
+        Manager.timeout = 300;
+        string dir = Project("Mixed", "Pump").projectFolder;
+        string broken = Directory.CreateDirectory(Path.Combine(dir, "Models", "Broken")).FullName;
+        File.WriteAllText(Path.Combine(broken, "Broken.gltf"), "not glTF");
+        RelayProject mixed = new RelayProject(dir);
+        Assert.True(Run(() => Manager.LoadProjectAsync(mixed)));
+        Assert.Same(mixed, loaded);
+        Assert.Equal(new[] { "Pump" }, Names(Manager.loadedModels));
+        Assert.Equal(new[] { "Pump" }, Names(mixed.models));
+        Assert.False(Directory.Exists(broken));
+        Assert.Equal("Mixed Opened", Feedback);
+        Assert.False(Manager.loadingPage.Animator.GetBool("open"));
     }
 
     [Fact]
