@@ -1,11 +1,6 @@
 using System;
 using UnityEngine;
 
-public class CollisionTrackerEventArgs : EventArgs
-{
-    public Collider collider;
-}
-
 /// <summary>
 /// Passes this object's trigger messages on to listeners elsewhere (CollisionDetector).
 /// </summary>

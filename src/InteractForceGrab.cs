@@ -1,8 +1,10 @@
 using UnityEngine;
 using VRTK;
 
-// On a controller: makes its VRTK grab take or let go of a given object, as when another client's
-// controller grabbed it.
+/// <summary>
+/// On a controller: makes its VRTK grab take or let go of a given object, as when another client's
+/// controller grabbed it.
+/// </summary>
 public class InteractForceGrab : MonoBehaviour
 {
     public virtual void ForceGrab(VRTK_InteractableObject interactableObject)

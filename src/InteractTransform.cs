@@ -1,15 +1,16 @@
 using UnityEngine;
 using VRTK;
 
-// On a controller: while the select button is held, the TransformableObject the controller touches is
-// selected and keeps its pose relative to the controller.
+/// <summary>
+/// On a controller: while the select button is held, the TransformableObject the controller touches is
+/// selected and keeps its pose relative to the controller.
+/// </summary>
 [RequireComponent(typeof(VRTK_ControllerEvents)), RequireComponent(typeof(VRTK_InteractTouch))]
 public class InteractTransform : MonoBehaviour
 {
     public VRTK_ControllerEvents.ButtonAlias selectButton = VRTK_ControllerEvents.ButtonAlias.TriggerPress;
 
     public event ObjectInteractEventHandler ControllerSelectInteractableObject;
-    public event ObjectInteractEventHandler ControllerUnselectInteractableObject;
 
     protected VRTK_ControllerEvents controllerEvents;
     protected VRTK_InteractTouch interactTouch;
@@ -46,7 +47,6 @@ public class InteractTransform : MonoBehaviour
         }
         selectedObject = null;
         transformable.Unselect(this);
-        ControllerUnselectInteractableObject?.Invoke(this, new ObjectInteractEventArgs { target = transformable.gameObject });
     }
 
     protected virtual void Awake()

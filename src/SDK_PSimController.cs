@@ -2,8 +2,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using VRTK;
 
-// The simulator's controller SDK: a named button is pressed while its mapped key is held and the
-// controller's hand is the selected one.
+/// <summary>
+/// The simulator's controller SDK: a named button is pressed while its mapped key is held and the
+/// controller's hand is the selected one.
+/// </summary>
 public class SDK_PSimController : SDK_BaseController
 {
     protected Dictionary<string, KeyCode> keyMappings = new Dictionary<string, KeyCode>();

@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// On each simulated hand: whether the keyboard currently drives this hand's controller buttons.
+/// <summary>
+/// On each simulated hand: whether the keyboard currently drives this hand's controller buttons.
+/// </summary>
 public class SDK_PSimControllerSimulator : MonoBehaviour
 {
     public bool selected;

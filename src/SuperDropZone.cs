@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using VRTK;
 
-// A snap drop zone that holds several objects at once; the last one snapped is its current object.
+/// <summary>
+/// A snap drop zone that holds several objects at once; the last one snapped is its current object.
+/// </summary>
 public class SuperDropZone : VRTK_SnapDropZone
 {
     protected List<VRTK_InteractableObject> snappedObjects = new List<VRTK_InteractableObject>();

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using VRTK;
 
-// An object that controllers select with InteractTransform and carry; the first selecting controller is
-// the primary one and the object shows selectedColor while it is selected.
+/// <summary>
+/// An object that controllers select with InteractTransform and carry; the first selecting controller is
+/// the primary one and the object shows selectedColor while it is selected.
+/// </summary>
 public class TransformableObject : MonoBehaviour
 {
     [HideInInspector]

@@ -1,7 +1,9 @@
 using UnityEngine;
 using VRTK;
 
-// Tilts the control centre's joysticks by the touchpads of the left and right controllers.
+/// <summary>
+/// Tilts the control centre's joysticks by the touchpads of the left and right controllers.
+/// </summary>
 public class VRTKTouchpadJoystick : MonoBehaviour
 {
     public Transform leftJoystick;

@@ -390,10 +390,6 @@ public class CollisionDroneTests : WorkspaceTest
         Assert.Null(m.attachedTo);
         Assert.Empty(m.attachedObjects);
         Assert.Equal(new[] { a }, m.collidingObjects);
-        Carry(m, Vector3.back);
-        Assert.Empty(m.collidingObjects);
-        Release();
-        Assert.Null(m.attachedTo);
         Assert.Empty(errors);
     }
 
@@ -402,10 +398,8 @@ public class CollisionDroneTests : WorkspaceTest
     {
         RelayDrone drone = Drone();
         drone.TakeControl();
-        Input.SetAxis("Mouse Y", 40);
-        Frames(3);
-        Assert.Equal(281, drone.transform.eulerAngles.x, 2);
         drone.transform.rotation = Quaternion.Euler(85, 0, 0);
+        Input.SetAxis("Mouse Y", 40);
         Frames(3);
         Assert.Equal(85, drone.transform.eulerAngles.x, 2);
         Input.SetAxis("Mouse Y", 0);

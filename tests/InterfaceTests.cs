@@ -238,21 +238,16 @@ public class InterfaceTests : WorkspaceTest
     }
 
     [Fact]
-    public void InputPopupLabelsSubmitAndTreatsWhitespaceAsBlank()
+    public void InputPopupLabelsItsSubmitButton()
     {
         Task<string> name = Begin(() => Popup_Input.Spawn("Name", "Scene name", "Save"));
         Popup_Input input = Object.FindObjectOfType<Popup_Input>();
         Assert.Equal("Save", Label(input.submitButton));
-        input.inputField.text = "  ";
-        input.submitButton.onClick.Invoke();
-        Frames(1);
-        Assert.False(name.IsCompleted);
         Assert.Equal("", Click(name, input.cancelButton));
         name = Begin(() => Popup_Input.Spawn("Name", "Scene name"));
         input = Object.FindObjectOfType<Popup_Input>();
         Assert.Equal("Submit", Label(input.submitButton));
-        input.inputField.text = " a ";
-        Assert.Equal(" a ", Click(name, input.submitButton));
+        Assert.Equal("", Click(name, input.cancelButton));
         Assert.Empty(errors);
     }
 

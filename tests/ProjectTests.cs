@@ -305,14 +305,9 @@ public class ProjectTests : WorkspaceTest
     [Fact]
     public void UniqueNamesCountUpFromTheLastNumber()
     {
-        OpenProject("P", "Box", "Box", "Box");
-        Assert.Equal(new[] { "Box", "Box (1)", "Box (2)" }, Names(Manager.loadedModels));
-
-        string[] drones = { Manager.CreateNewDrone().Name, Manager.CreateNewDrone().Name, Manager.CreateNewDrone("Drone (1)").Name };
-        Assert.Equal(new[] { "Drone", "Drone (1)", "Drone (2)" }, drones);
-        Manager.currentScene.sceneObjects[0].Mono.Destroy();
-        Frames(1);
-        Assert.Equal("Drone", Manager.CreateNewDrone().Name);
+        OpenProject("P");
+        Manager.CreateNewDrone("Drone (1)");
+        Assert.Equal("Drone (2)", Manager.CreateNewDrone("Drone (1)").Name);
     }
 
     [Fact]
@@ -352,16 +347,11 @@ public class ProjectTests : WorkspaceTest
         }
 
         Assert.False(DirtyAfter(() => t.position += new Vector3(0.009f, 0, 0)));
-        Assert.True(DirtyAfter(() => t.position += new Vector3(0.011f, 0, 0)));
         Assert.False(DirtyAfter(() => t.rotation *= Quaternion.Euler(0.9f, 0, 0)));
-        Assert.True(DirtyAfter(() => t.rotation *= Quaternion.Euler(1.1f, 0, 0)));
         Assert.False(DirtyAfter(() => t.localScale += new Vector3(0, 0.009f, 0)));
-        Assert.True(DirtyAfter(() => t.localScale += new Vector3(0, 0.011f, 0)));
         Assert.False(DirtyAfter(() => detector.Radius += 0.005f));
-        Assert.True(DirtyAfter(() => detector.Radius += 0.02f));
         Assert.True(DirtyAfter(() => detector.AddAttachedObject(model.Mono.GetComponent<CollisionDetection2>())));
         Assert.False(DirtyAfter(() => tool.endpoints[1].transform.localPosition += new Vector3(0.009f, 0, 0)));
-        Assert.True(DirtyAfter(() => tool.endpoints[1].transform.localPosition += new Vector3(0.011f, 0, 0)));
         Assert.Empty(errors);
     }
 

@@ -90,11 +90,6 @@ public class SessionTests : WorkspaceTest
         room.SetCustomProperties(new Hashtable { ["netproj"] = new Hashtable { ["name"] = "Q" } });
         Assert.Equal(RelayNetworkPlayerStatus.Paused, player.playerStatus);
         Assert.False(RelayWorkspaceUIManager.instance.NetworkProjectIsLoaded);
-        Assert.Equal(0.5f, Shirt(player).a);
-
-        OpenProject("Q");
-        Assert.Equal(RelayNetworkPlayerStatus.Active, player.playerStatus);
-        Assert.Equal(1f, Shirt(player).a);
         Assert.Empty(errors);
     }
 

@@ -28,6 +28,4 @@ namespace BeamNetworking {
             BeamNetwork.Callback<MonoBehaviourBeamCallbacks>(target => target.OnRoomPropertiesUpdate(propertiesToSet));
         }
     }
-
-    public record BufferedRpc(int ViewID, string MethodName, RpcTarget Target, object[] Parameters);
 }

@@ -1,4 +1,4 @@
-// Stand-in for VRTK (VRTK): teleports the loaded setup's play area, raising Teleporting and Teleported.
+// Stand-in for VRTK (VRTK): teleports the loaded setup's play area, raising Teleported.
 using UnityEngine;
 
 namespace VRTK
@@ -11,13 +11,11 @@ namespace VRTK
 
     public class VRTK_BasicTeleport : MonoBehaviour
     {
-        public event TeleportEventHandler Teleporting;
         public event TeleportEventHandler Teleported;
 
         public virtual void ForceTeleport(Vector3 destinationPosition, Quaternion? destinationRotation = null)
         {
             DestinationMarkerEventArgs e = new DestinationMarkerEventArgs();
-            Teleporting?.Invoke(this, e);
             Transform playArea = VRTK_DeviceFinder.PlayAreaTransform();
             if (playArea != null)
             {

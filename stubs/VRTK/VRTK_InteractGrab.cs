@@ -12,7 +12,7 @@ namespace VRTK
         public Rigidbody controllerAttachPoint;
 
         public event ObjectInteractEventHandler ControllerStartGrabInteractableObject, ControllerGrabInteractableObject,
-            ControllerStartUngrabInteractableObject, ControllerUngrabInteractableObject;
+            ControllerStartUngrabInteractableObject;
 
         [NonSerialized] protected VRTK_InteractableObject grabbedObject;
         [NonSerialized] protected VRTK_ControllerEvents controllerEvents;
@@ -57,7 +57,6 @@ namespace VRTK
             ControllerStartUngrabInteractableObject?.Invoke(this, e);
             grabbedObject = null;
             interactable.Ungrabbed(this, applyGrabbingObjectVelocity);
-            ControllerUngrabInteractableObject?.Invoke(this, e);
         }
 
         protected virtual void Awake()

@@ -10,9 +10,6 @@ namespace VRTK
         // Its colliders reach this controller through the controller's Rigidbody when the container is a child of it.
         public GameObject customColliderContainer;
 
-        public event ObjectInteractEventHandler ControllerStartTouchInteractableObject, ControllerTouchInteractableObject,
-            ControllerStartUntouchInteractableObject, ControllerUntouchInteractableObject;
-
         [NonSerialized] protected VRTK_InteractableObject touchedObject;
         // Colliders currently in contact, kept while disabled too.
         [NonSerialized] protected List<Collider> contacts = new List<Collider>();
@@ -36,20 +33,14 @@ namespace VRTK
             {
                 return;
             }
-            ObjectInteractEventArgs e = new ObjectInteractEventArgs { target = interactable.gameObject };
-            ControllerStartUntouchInteractableObject?.Invoke(this, e);
             touchedObject = null;
             interactable.StopTouching(gameObject);
-            ControllerUntouchInteractableObject?.Invoke(this, e);
         }
 
         protected virtual void StartTouching(VRTK_InteractableObject interactable)
         {
-            ObjectInteractEventArgs e = new ObjectInteractEventArgs { target = interactable.gameObject };
-            ControllerStartTouchInteractableObject?.Invoke(this, e);
             touchedObject = interactable;
             interactable.StartTouching(gameObject);
-            ControllerTouchInteractableObject?.Invoke(this, e);
         }
 
         // Touches the first interactable among the current contacts.

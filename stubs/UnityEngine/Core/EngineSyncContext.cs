@@ -28,8 +28,6 @@ internal sealed class EngineSyncContext : SynchronizationContext
         if (error != null) throw error;
     }
 
-    public override SynchronizationContext CreateCopy() => this;
-
     // Runs what was queued before this call; later posts wait for the next frame.
     internal void Drain()
     {

@@ -1,4 +1,4 @@
-// Stand-in engine internals (UnityEngine): builds asset GameObjects and Materials from the plan's JSON formats.
+// Stand-in engine internals (UnityEngine): builds asset GameObjects and Materials from the files it reads, src/Resources/*.prefab.json and *.mat.json.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -95,14 +95,13 @@ internal static class PrefabLoader
                 if (t == typeof(LayerMask)) return (LayerMask)v.GetInt32();
                 return Convert.ChangeType(v.GetDouble(), t, CultureInfo.InvariantCulture);
             case JsonValueKind.Array:
-                if (t.IsValueType) // Vector2/3/4, Quaternion (x,y,z,w), Color (r,g,b[,a])
+                if (t.IsValueType) // Vector2/3, Quaternion (x,y,z,w), Color (r,g,b[,a])
                 {
                     var a = new float[] { 0, 0, 0, 1 };
                     int n = 0;
                     foreach (var e in v.EnumerateArray()) a[n++] = e.GetSingle();
                     if (t == typeof(Vector2)) return new Vector2(a[0], a[1]);
                     if (t == typeof(Vector3)) return new Vector3(a[0], a[1], a[2]);
-                    if (t == typeof(Vector4)) return new Vector4(a[0], a[1], a[2], a[3]);
                     if (t == typeof(Quaternion)) return new Quaternion(a[0], a[1], a[2], a[3]);
                     return new Color(a[0], a[1], a[2], a[3]);
                 }

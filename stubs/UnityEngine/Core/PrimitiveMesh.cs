@@ -14,12 +14,6 @@ internal static class PrimitiveMesh
         {
             case PrimitiveType.Cube: g.AddComponent<BoxCollider>().size = Vector3.one; break;
             case PrimitiveType.Sphere: g.AddComponent<SphereCollider>().radius = 0.5f; break;
-            case PrimitiveType.Capsule:
-            case PrimitiveType.Cylinder:
-                var c = g.AddComponent<CapsuleCollider>();
-                c.radius = 0.5f; c.height = 2f; c.direction = 1;
-                break;
-            default: g.AddComponent<MeshCollider>().sharedMesh = mesh; break;
         }
     }
 
@@ -33,28 +27,20 @@ internal static class PrimitiveMesh
                 foreach (var n in new[] { Vector3.right, Vector3.left, Vector3.up, Vector3.down, Vector3.forward, Vector3.back })
                     Grid(v, tris, 1, 1f, new Vector3(n.y, n.z, n.x), n, n * 0.5f);
                 break;
-            case PrimitiveType.Plane: Grid(v, tris, 10, 10f, Vector3.right, Vector3.up, Vector3.zero); break;
-            case PrimitiveType.Quad: Grid(v, tris, 1, 1f, Vector3.right, Vector3.back, Vector3.zero); break;
             default:
-                // Profiles (radius, y) from top to bottom, revolved around Y.
+                // The sphere's profile (radius, y) from top to bottom, revolved around Y.
                 var profile = new List<Vector2>();
-                if (type == PrimitiveType.Cylinder)
-                    profile.AddRange(new[] { new Vector2(0, 1), new Vector2(0.5f, 1), new Vector2(0.5f, -1), new Vector2(0, -1) });
-                else
-                    for (int i = 0; i <= 16; i++)
-                    {
-                        float a = Mathf.PI * i / 16, r = 0.5f * Mathf.Sin(a), y = 0.5f * Mathf.Cos(a);
-                        float shift = type == PrimitiveType.Capsule ? 0.5f : 0f; // capsule: hemispheres 1 apart
-                        if (shift > 0 && i == 8) profile.Add(new Vector2(r, y + shift));
-                        profile.Add(new Vector2(r, i < 8 ? y + shift : y - shift));
-                    }
+                for (int i = 0; i <= 16; i++)
+                {
+                    float a = Mathf.PI * i / 16;
+                    profile.Add(new Vector2(0.5f * Mathf.Sin(a), 0.5f * Mathf.Cos(a)));
+                }
                 Lathe(v, tris, profile, 24);
                 break;
         }
         var mesh = new Mesh { name = type.ToString() };
         mesh.vertices = v.ToArray();
         mesh.triangles = tris.ToArray();
-        mesh.RecalculateNormals();
         mesh.RecalculateBounds();
         return mesh;
     }

@@ -1,4 +1,4 @@
 // Stand-in for PrimitiveType (UnityEngine): shapes made by GameObject.CreatePrimitive.
 namespace UnityEngine;
 
-public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+public enum PrimitiveType { Sphere, Cube }

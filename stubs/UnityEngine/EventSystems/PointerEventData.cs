@@ -11,7 +11,6 @@ namespace UnityEngine.EventSystems
 
         public List<GameObject> hovered = new List<GameObject>();
         public Vector2 delta;
-        public Vector2 scrollDelta;
         public InputButton button;
     }
 }

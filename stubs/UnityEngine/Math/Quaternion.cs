@@ -45,7 +45,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Deg360(ex), Deg360(ey), Deg360(ez));
             }
-            set => this = Euler(value);
         }
 
         static float Deg360(double rad)

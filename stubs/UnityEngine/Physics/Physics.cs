@@ -1,6 +1,5 @@
 // Stand-in for Physics (UnityEngine): raycasts and trigger contacts (no dynamics).
 using System.Collections.Generic;
-using QTI = UnityEngine.QueryTriggerInteraction;
 using Pairs = System.Collections.Generic.Dictionary<(int, int), (UnityEngine.Collider, UnityEngine.Collider)>;
 
 namespace UnityEngine
@@ -9,12 +8,11 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public static bool queriesHitTriggers = true;
 
         // Touching pairs of the last step, keyed by both instance ids (lower first).
         static Pairs pairs = new Pairs();
 
-        internal static void Reset() { pairs.Clear(); queriesHitTriggers = true; }
+        internal static void Reset() => pairs.Clear();
 
         static List<Collider> Enabled()
         {
@@ -24,33 +22,28 @@ namespace UnityEngine
             return list;
         }
 
-        static bool Queryable(Collider c, int layerMask, QTI q) =>
-            (layerMask & (1 << c.gameObject.layer)) != 0 &&
-            (!c.isTrigger || q == QTI.Collide || (q == QTI.UseGlobal && queriesHitTriggers));
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QTI queryTriggerInteraction = QTI.UseGlobal)
+        // Triggers are hit too, as Unity's default.
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
             if (ray.direction == Vector3.zero) return hits.ToArray();
             foreach (Collider c in Enabled())
-                if (Queryable(c, layerMask, queryTriggerInteraction) && c.RayTest(ray, out RaycastHit h) && h.distance <= maxDistance)
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.RayTest(ray, out RaycastHit h) && h.distance <= maxDistance)
                     hits.Add(h);
             hits.Sort((a, b) => a.distance.CompareTo(b.distance)); // nearest first
             return hits.ToArray();
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
-            QTI queryTriggerInteraction = QTI.UseGlobal)
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
-            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask, queryTriggerInteraction);
+            RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : default;
             return hits.Length > 0;
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, QTI queryTriggerInteraction = QTI.UseGlobal) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+            int layerMask = DefaultRaycastLayers) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
         // One fixed step: pairs with a trigger whose world bounds overlap touch. New pairs get
         // OnTriggerEnter, continuing ones OnTriggerStay, pairs gone (or a side disabled, inactive or

@@ -1,4 +1,4 @@
-// Stand-in for Mesh (UnityEngine): vertex data, submesh triangles, bounds, normals, combining, primitive meshes.
+// Stand-in for Mesh (UnityEngine): vertex data, submesh triangles, bounds, combining, primitive meshes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         // Arrays are never changed in place (setters copy), so copies of a mesh may share them.
         Vector3[] m_Vertices = new Vector3[0];
-        Vector3[] m_Normals = new Vector3[0];
-        Vector2[] m_Uv = new Vector2[0];
         int[][] m_SubMeshes = new int[0][];
 
         public Bounds bounds { get; set; }
@@ -41,28 +39,11 @@ namespace UnityEngine
 
         public void RecalculateBounds() => bounds = BoundsOf(m_Vertices);
 
-        public void RecalculateNormals()
-        {
-            var n = new Vector3[m_Vertices.Length];
-            foreach (int[] t in m_SubMeshes)
-                for (int i = 0; i + 2 < t.Length; i += 3)
-                {
-                    Vector3 a = m_Vertices[t[i]];
-                    Vector3 f = Vector3.Cross(m_Vertices[t[i + 1]] - a, m_Vertices[t[i + 2]] - a);
-                    n[t[i]] += f; n[t[i + 1]] += f; n[t[i + 2]] += f;
-                }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-            m_Normals = n;
-        }
-
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
         {
             var vs = new List<Vector3>();
-            var ns = new List<Vector3>();
-            var uvs = new List<Vector2>();
             var subs = new List<int[]>();
             var merged = new List<int>();
-            bool hasNormals = true, hasUv = true;
             foreach (CombineInstance ci in combine)
             {
                 Mesh m = ci.mesh;
@@ -70,18 +51,12 @@ namespace UnityEngine
                 int offset = vs.Count;
                 Matrix4x4 mx = ci.transform;
                 vs.AddRange(useMatrices ? m.m_Vertices.Select(p => mx.MultiplyPoint3x4(p)) : m.m_Vertices);
-                hasNormals &= m.m_Normals.Length == m.m_Vertices.Length;
-                if (hasNormals) ns.AddRange(useMatrices ? m.m_Normals.Select(p => mx.MultiplyVector(p).normalized) : m.m_Normals);
-                hasUv &= m.m_Uv.Length == m.m_Vertices.Length;
-                if (hasUv) uvs.AddRange(m.m_Uv);
                 int[] tris = ci.subMeshIndex < m.m_SubMeshes.Length ? m.m_SubMeshes[ci.subMeshIndex] : new int[0];
                 int[] shifted = tris.Select(i => i + offset).ToArray();
                 if (mergeSubMeshes) merged.AddRange(shifted);
                 else subs.Add(shifted);
             }
             m_Vertices = vs.ToArray();
-            m_Normals = hasNormals ? ns.ToArray() : new Vector3[0];
-            m_Uv = hasUv ? uvs.ToArray() : new Vector2[0];
             m_SubMeshes = mergeSubMeshes ? new[] { merged.ToArray() } : subs.ToArray();
             RecalculateBounds();
         }
@@ -89,7 +64,7 @@ namespace UnityEngine
         // The per-filter instance MeshFilter.mesh makes (Unity names it "<name> Instance").
         internal Mesh Copy() => new Mesh
         {
-            name = name + " Instance", m_Vertices = m_Vertices, m_Normals = m_Normals, m_Uv = m_Uv,
+            name = name + " Instance", m_Vertices = m_Vertices,
             m_SubMeshes = (int[][])m_SubMeshes.Clone(), bounds = bounds
         };
 

@@ -1,11 +1,10 @@
-// Stand-in for Button (UnityEngine.UI): raises onClick on a left click while active and interactable.
+// Stand-in for Button (UnityEngine.UI): holds the onClick event.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -13,11 +12,5 @@ namespace UnityEngine.UI
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button == PointerEventData.InputButton.Left && isActiveAndEnabled && IsInteractable())
-                m_OnClick.Invoke();
-        }
     }
 }

@@ -3,8 +3,5 @@ namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
     {
-        [SerializeField] bool m_Interactable = true;
-
-        public virtual bool IsInteractable() => m_Interactable;
     }
 }

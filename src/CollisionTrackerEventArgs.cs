@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+
+public class CollisionTrackerEventArgs : EventArgs
+{
+    public Collider collider;
+}
