@@ -77,13 +77,7 @@ public class TransformableObject : MonoBehaviour
         if (savedColors == null)
         {
             savedColors = new Dictionary<Material, Color>();
-            foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
-            {
-                foreach (Material material in renderer.materials)
-                {
-                    savedColors[material] = material.color;
-                }
-            }
+            ColorSetter.ForEachMaterial(gameObject, material => savedColors[material] = material.color);
         }
         SetSelectedColor();
     }

@@ -127,7 +127,6 @@ namespace Siccity.GLTFUtility
             mesh.name = gltfMesh.Name ?? "Mesh " + gltfMesh.LogicalIndex;
             mesh.vertices = vertices.ToArray();
             mesh.triangles = triangles.ToArray();
-            mesh.RecalculateBounds();
             return (mesh, material);
         }
     }

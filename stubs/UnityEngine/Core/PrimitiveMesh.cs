@@ -41,7 +41,6 @@ internal static class PrimitiveMesh
         var mesh = new Mesh { name = type.ToString() };
         mesh.vertices = v.ToArray();
         mesh.triangles = tris.ToArray();
-        mesh.RecalculateBounds();
         return mesh;
     }
 
