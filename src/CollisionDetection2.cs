@@ -71,7 +71,7 @@ public class CollisionDetection2 : MonoBehaviour
     protected virtual void OnDisable()
     {
         highlighter.Unhighlight();
-        // Clears only this part's own contact list; the markers are not told.
+        // Each marker is told too, so none keeps, lights or attaches to a part that is gone.
         StopCollidingWithAll();
     }
     protected virtual void StopCollidingWithAll()
@@ -81,6 +81,7 @@ public class CollisionDetection2 : MonoBehaviour
         {
             if (collider != null)
             {
+                collider.ProcessExitCollision(gameObject);
                 ProcessExitCollision(collider.gameObject);
             }
         }

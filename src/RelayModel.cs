@@ -71,7 +71,8 @@ public class RelayModel
         string modelInfoPath = Path.Combine(Path.GetDirectoryName(path), "info.rminfo");
         if (File.Exists(modelInfoPath))
         {
-            modelInfo = RelayModelInfo.FromFile(modelInfoPath);
+            // An unreadable info file is replaced by a fresh one.
+            modelInfo = RelayModelInfo.FromFile(modelInfoPath) ?? new RelayModelInfo(modelInfoPath);
         }
         else
         { 

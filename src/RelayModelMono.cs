@@ -14,6 +14,14 @@ public class RelayModelMono : MonoBehaviour
         relayModel.ScaleUpdated += SetScale;
     }
 
+    private void OnDestroy()
+    {
+        if (relayModel != null)
+        {
+            relayModel.ScaleUpdated -= SetScale;
+        }
+    }
+
     public void SetScale()
     {
         this.transform.localScale = Vector3.one * relayModel.Scale;

@@ -26,6 +26,8 @@ public class RelayNetworkPlayer : MonoBehaviourBeamCallbacks
 
     public RelayNetworkPlayerStatus playerStatus;
 
+    private System.Action<RelayProject> networkProjectLoaded;
+
     protected virtual void Start()
     {
         // Only the owning client writes its properties; every copy reads them back.
@@ -34,12 +36,21 @@ public class RelayNetworkPlayer : MonoBehaviourBeamCallbacks
             SetTShirtColor();
             SetPlayerStatus(RelayNetworkPlayerStatus.Joining);
             RelayWorkspaceUIManager.instance.NetworkProjectChanged += OnNetworkProjectChanged;
-            // This lambda is never unsubscribed.
-            RelayWorkspaceUIManager.instance.NetworkProjectLoaded += (RelayProject p) => OnNetworkProjectLoaded();
+            networkProjectLoaded = (RelayProject p) => OnNetworkProjectLoaded();
+            RelayWorkspaceUIManager.instance.NetworkProjectLoaded += networkProjectLoaded;
             nameplate.gameObject.SetActive(false);
         }
         GetUserInfo(beamView.Owner.CustomProperties);
         masterIndicator.SetActive(BeamNetwork.MasterClient == beamView.Owner);
+    }
+
+    protected virtual void OnDestroy()
+    {
+        if (networkProjectLoaded != null)
+        {
+            RelayWorkspaceUIManager.instance.NetworkProjectChanged -= OnNetworkProjectChanged;
+            RelayWorkspaceUIManager.instance.NetworkProjectLoaded -= networkProjectLoaded;
+        }
     }
 
     public override void OnEnable()

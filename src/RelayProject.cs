@@ -215,7 +215,7 @@ public class RelayProject
 
         try
         {
-            BinaryFormatter formatter = new BinaryFormatter();
+            BinaryFormatter formatter = new BinaryFormatter { Binder = new BeamNetworking.KnownTypesBinder() };
             using (var fileStream = File.OpenRead(scenePath))
             {
                 RelayScene relayScene = (RelayScene)formatter.Deserialize(fileStream);
@@ -256,6 +256,6 @@ public class RelayProject
 
     public override int GetHashCode()
     {
-        return Name.GetHashCode();
+        return Name?.GetHashCode() ?? 0;
     }
 }

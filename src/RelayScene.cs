@@ -157,7 +157,7 @@ public class RelayScene
 
     public override int GetHashCode()
     {
-        return name.GetHashCode();
+        return name?.GetHashCode() ?? 0;
     }
 
     public static bool IsNull(RelayScene scene)

@@ -269,11 +269,16 @@ public class RelaySceneManager : MonoBehaviourBeamCallbacks
         // time.
         loadingModel = modelToLoad;
 
-        tcs = new TaskCompletionSource<GameObject>();
+        TaskCompletionSource<GameObject> source = tcs = new TaskCompletionSource<GameObject>();
 
         // The importer calls back on finish and on progress; each progress update resets the
-        // timeout.
-        Importer.LoadFromFileAsync(loadingModel.path, new ImportSettings(), OnFinishedLoadingModel, OnLoadingModelProgressUpdated);
+        // timeout. A load that already timed out may finish late: its object is dropped, not given
+        // to the load running then.
+        Importer.LoadFromFileAsync(loadingModel.path, new ImportSettings(), (modelObject, modelAnimations) =>
+        {
+            if (tcs == source && !source.Task.IsCompleted) OnFinishedLoadingModel(modelObject, modelAnimations);
+            else Destroy(modelObject);
+        }, OnLoadingModelProgressUpdated);
 
         CheckTimeout();
 

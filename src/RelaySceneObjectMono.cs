@@ -15,6 +15,7 @@ public class RelaySceneObjectMono : MonoBehaviourBeam
 
     Coroutine initializeCoroutine = null;
     Coroutine setParentCoroutine = null;
+    System.Action<RelayProject> pendingSetParent = null;
 
     public virtual T GetSceneObject<T>() where T : RelaySceneObject
     {
@@ -97,6 +98,10 @@ public class RelaySceneObjectMono : MonoBehaviourBeam
     protected virtual void OnDestroy()
     {
         RelaySceneManager.instance.DestroySceneObject(sceneObject);
+        if (pendingSetParent != null)
+        {
+            RelayWorkspaceUIManager.instance.NetworkProjectLoaded -= pendingSetParent;
+        }
     }
   
     protected virtual string CurrentParentID()
@@ -116,15 +121,17 @@ public class RelaySceneObjectMono : MonoBehaviourBeam
     protected virtual void InternalSetParent(string parentID)
     {
         if (parentID == this.parentID) return;
+
+        // A newer parent, none included, replaces one still being waited for.
+        if (setParentCoroutine != null)
+        {
+            StopCoroutine(setParentCoroutine);
+        }
+
         if(string.IsNullOrEmpty(parentID))
         {
             transform.parent = null;
             return;
-        }
-
-        if (setParentCoroutine != null)
-        {
-            StopCoroutine(setParentCoroutine);
         }
 
         setParentCoroutine = StartCoroutine(SetParent(parentID));
@@ -223,10 +230,14 @@ public class RelaySceneObjectMono : MonoBehaviourBeam
         }
         else
         {
-            RelayWorkspaceUIManager.instance.NetworkProjectLoaded += (RelayProject p) =>
+            // Only the latest parent waits, and it runs once.
+            RelayWorkspaceUIManager.instance.NetworkProjectLoaded -= pendingSetParent;
+            pendingSetParent = (RelayProject p) =>
             {
+                RelayWorkspaceUIManager.instance.NetworkProjectLoaded -= pendingSetParent;
                 InternalSetParent(parentID);
             };
+            RelayWorkspaceUIManager.instance.NetworkProjectLoaded += pendingSetParent;
         }
     }
 

@@ -39,6 +39,13 @@ public class RelaySceneObjectMono_Model : RelaySceneObjectMono
         }
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        // An object destroyed before its model arrived stops waiting for it.
+        RelaySceneManager.instance.ModelLoaded -= OnModelLoaded;
+    }
+
     /// <summary>
     /// The loaded model's GameObject is kept inactive as a template, so the clone must be activated
     /// explicitly.

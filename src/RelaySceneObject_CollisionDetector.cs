@@ -24,6 +24,7 @@ public class RelaySceneObject_CollisionDetector : RelaySceneObject
             if (base.Dirty) return true;
             CollisionDetector cd = Mono.GetComponentInChildren<CollisionDetector>();
             if (!SharedMethods.AlmostEquals(cd.Radius, radius, 0.01f)) return true;
+            if (cd.attachedObjects.Count != attached.Count) return true;
             foreach (CollisionDetection2 detector in cd.attachedObjects)
             {
                 if (!attached.Contains(detector.GetComponent<RelaySceneObjectMono>().sceneObject.ID)) return true;

@@ -390,6 +390,12 @@ public class CollisionDroneTests : WorkspaceTest
         Assert.Null(m.attachedTo);
         Assert.Empty(m.attachedObjects);
         Assert.Equal(new[] { a }, m.collidingObjects);
+
+        // A part that goes away while touched is no longer a collision to attach to.
+        a.gameObject.SetActive(false);
+        Assert.Empty(m.collidingObjects);
+        Release();
+        Assert.Null(m.attachedTo);
         Assert.Empty(errors);
     }
 

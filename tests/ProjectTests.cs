@@ -234,6 +234,15 @@ public class ProjectTests : WorkspaceTest
         Manager.CloseScene();
         Frames(1);
         Assert.Empty(Object.FindObjectsOfType<RelaySceneObjectMono>());
+
+        // A model object closed before its model arrives no longer waits for it.
+        Manager.RemoveImportedModel(Manager.GetLoadedModel("Box"));
+        Manager.LoadScene(project.GetScene("A"));
+        Manager.NewScene();
+        Frames(1);
+        Run(() => Manager.ImportModel(ModelFiles.Gltf(folder, "Box")));
+        Frames(1);
+        Assert.Empty(Object.FindObjectsOfType<MeshCollider>());
         Assert.Empty(errors);
     }
 
@@ -351,6 +360,7 @@ public class ProjectTests : WorkspaceTest
         Assert.False(DirtyAfter(() => t.localScale += new Vector3(0, 0.009f, 0)));
         Assert.False(DirtyAfter(() => detector.Radius += 0.005f));
         Assert.True(DirtyAfter(() => detector.AddAttachedObject(model.Mono.GetComponent<CollisionDetection2>())));
+        Assert.True(DirtyAfter(() => detector.RemoveAttachedObject(model.Mono.GetComponent<CollisionDetection2>())));
         Assert.False(DirtyAfter(() => tool.endpoints[1].transform.localPosition += new Vector3(0.009f, 0, 0)));
         Assert.Empty(errors);
     }

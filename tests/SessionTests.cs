@@ -227,7 +227,17 @@ public class SessionTests : WorkspaceTest
     }
 
     [Fact]
-    public void J15_BFProtocolReadsBackWhatItWrites() => RoundTrip(new BFProtocol());
+    public void J15_BFProtocolReadsBackWhatItWrites()
+    {
+        RoundTrip(new BFProtocol());
+
+        // A type that no scene or message holds is refused, not built.
+        var protocol = new BFProtocol();
+        var stream = new MemoryStream();
+        protocol.Serialize(stream, new Dictionary<byte, object> { [1] = new System.Version(1, 2) });
+        stream.Position = 0;
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => protocol.DeserializeEventData(stream));
+    }
 
     [Fact]
     public void J15_MPProtocolReadsBackWhatItWrites() => RoundTrip(new MPProtocol());
@@ -295,6 +305,15 @@ public class SessionTests : WorkspaceTest
         Assert.Equal(childObject.Name, childCopy.name);
         Assert.Same(childCopy, Manager.currentScene.GetSceneObjectMono(childObject.ID));
         Assert.Same(parentCopy.transform, childCopy.transform.parent);
+
+        // The parent that waited for the project is set once, not again on the next load.
+        childCopy.transform.parent = null;
+        Room room = BeamNetwork.CurrentRoom;
+        Hashtable info = (Hashtable)room.CustomProperties["netproj"];
+        room.SetCustomProperties(new Hashtable { ["netproj"] = new Hashtable { ["name"] = "Q" } });
+        room.SetCustomProperties(new Hashtable { ["netproj"] = info });
+        Frames(3);
+        Assert.Null(childCopy.transform.parent);
         Assert.Empty(errors);
     }
 }

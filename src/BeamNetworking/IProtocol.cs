@@ -48,7 +48,7 @@ namespace BeamNetworking {
     public class BFProtocol : IProtocol {
         public BinaryFormatter bF;
         public BFProtocol() {
-            bF = new BinaryFormatter();
+            bF = new BinaryFormatter { Binder = new KnownTypesBinder() };
         }
         
         public override string ProtocolType => "MyProtocol";
