@@ -23,12 +23,14 @@ public class DroneViewer : MonoBehaviour
     private void OnEnable()
     {
         RelaySceneManager.instance.SceneObjectDestroyed += OnSceneObjectDestroyed;
+        // Shown again, the panel views its drone again.
+        if (drone != null) drone.SubscribeToDroneView(this);
     }
 
     private void OnDisable()
     {
         // Unsubscribing lets the drone turn its camera off once no viewer is left.
-        drone.UnsubscribeToDroneView(this);
+        if (drone != null) drone.UnsubscribeToDroneView(this);
         RelaySceneManager.instance.SceneObjectDestroyed -= OnSceneObjectDestroyed;
     }
 

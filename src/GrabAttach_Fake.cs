@@ -12,6 +12,8 @@ public class GrabAttach_Fake : VRTK_BaseGrabAttach
 {
     public float dropTime;
 
+    protected Coroutine delayedDrop;
+
     protected override void Initialise()
     {
         // Not tracked and kinematic, so the grabbed object does not move with the controller.
@@ -24,8 +26,17 @@ public class GrabAttach_Fake : VRTK_BaseGrabAttach
     {
         // Started before the base grab so the timer begins this frame; the delay ends no earlier
         // than the next end of frame.
-        StartCoroutine(DelayedDrop(dropTime, grabbingObject));
-        return base.StartGrab(grabbingObject, givenGrabbedObject, givenControllerAttachPoint);
+        delayedDrop = StartCoroutine(DelayedDrop(dropTime, grabbingObject));
+        if (base.StartGrab(grabbingObject, givenGrabbedObject, givenControllerAttachPoint)) return true;
+        StopCoroutine(delayedDrop);
+        return false;
+    }
+
+    public override void StopGrab(bool applyGrabbingObjectVelocity)
+    {
+        // A release before dropTime cancels the drop, so it can't let go of what is held next.
+        StopCoroutine(delayedDrop);
+        base.StopGrab(applyGrabbingObjectVelocity);
     }
 
     protected IEnumerator DelayedDrop(float time, GameObject grabbingObject)

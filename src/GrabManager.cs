@@ -154,6 +154,11 @@ public class GrabManager : MonoBehaviour
             Transform s = hit.transform;
             if(ObjectIsGrabbable(s))
             {
+                // Moving straight onto another object clears the old one's highlight.
+                if (selection != null && selection != s)
+                {
+                    RemoveObjectHighlight(selection);
+                }
                 selection = s;
                 HighlightObject(selection);
                 
@@ -261,9 +266,9 @@ public class GrabManager : MonoBehaviour
     {
         if (grabbedObject != null)
         {
-            // Adds to the scale instead of multiplying; at 0.1 a scale of 1 becomes 1.1, and
-            // enough presses down reach zero or a negative scale.
-            grabbedObject.localScale += new Vector3(factor, factor, factor);
+            // Scales in proportion; at 0.1 a scale of 1 becomes 1.1, and presses down shrink it
+            // without ever reaching zero.
+            grabbedObject.localScale *= 1 + factor;
         }
     }
 

@@ -145,6 +145,12 @@ public class GrabPointer : MonoBehaviour
 		// Event handlers are removed here, matching their addition in OnEnable, so re-enabling
 		// does not subscribe them twice.
 		DestroyPointerObjects();
+		// A held object gets its own layers back, as its release is no longer heard.
+		if (grabbedObject != null)
+		{
+			SetLayers(grabbedObject, savedLayers);
+			grabbedObject = null;
+		}
 		VRTK_InteractGrab grab = GetComponent<VRTK_InteractGrab>();
 		if (grab != null)
 		{
@@ -221,10 +227,12 @@ public class GrabPointer : MonoBehaviour
 			{
 				actualCursor = GameObject.CreatePrimitive(PrimitiveType.Sphere);
 			}
-			// The cursor's collider is made a trigger, and it is given a kinematic body and the
-			// Ignore Raycast layer. This keeps it from pushing objects and from blocking the
-			// pointer ray.
-			actualCursor.GetComponentInChildren<Collider>().isTrigger = true;
+			// The cursor's collider, if it has one, is made a trigger, and it is given a kinematic
+			// body and the Ignore Raycast layer. This keeps it from pushing objects and from
+			// blocking the pointer ray.
+			Collider cursorCollider = actualCursor.GetComponentInChildren<Collider>();
+			if (cursorCollider != null)
+				cursorCollider.isTrigger = true;
 
 			Rigidbody rigidBody = actualCursor.AddComponent<Rigidbody>();
 			rigidBody.isKinematic = true;
@@ -322,6 +330,11 @@ public class GrabPointer : MonoBehaviour
 			Destroy(actualContainer);
 		if (objectInteractor != null)
 			Destroy(objectInteractor);
+		// Destroy takes effect at the end of the frame, so the references are dropped now for
+		// CreatePointerObjects to build new ones.
+		actualContainer = null;
+		actualCursor = null;
+		actualTracer = null;
 	}
 
 	protected virtual float CastRayForward()

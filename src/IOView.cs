@@ -40,6 +40,9 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
         // Takeover lets any client claim ownership at once without the current owner agreeing.
         beamView.OwnershipTransfer = OwnershipOption.Takeover;
         ListenToInteractableObject(true);
+        // A pause that a disable cut short waits again.
+        if (resumeConditions.Count > 0)
+            trackingCoroutine = StartCoroutine(WaitToResumeTracking(resumeConditions[0]));
     }
 
     private void Start() {
@@ -318,7 +321,11 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
         if (debugging) {
             Debug.Log(interactableObject.name + " - Snap not confirmed", this);
         }
-        // Runs only if no snap RPC stopped this coroutine.
-        interactableObject.GetStoredSnapDropZone().ForceUnsnap();
+        // Runs only if no snap RPC stopped this coroutine. An object that already left the zone
+        // has nothing to undo.
+        VRTK_SnapDropZone snapZone = interactableObject.GetStoredSnapDropZone();
+        SuperDropZone superDropZone = snapZone as SuperDropZone;
+        if (superDropZone != null) superDropZone.ForceUnsnap(interactableObject);
+        else if (snapZone != null) snapZone.ForceUnsnap();
     }
 }

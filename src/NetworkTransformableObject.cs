@@ -35,6 +35,11 @@ public class NetworkTransformableObject : TransformableObject, IOnBeamViewOwnerC
         // Subscribing to ownership changes
         beamView.AddCallbackTarget(this);
         BeamNetwork.AddCallbackTarget(this);
+        // A pause that a disable cut short waits again.
+        if (resumeConditions.Count > 0)
+        {
+            trackingCoroutine = StartCoroutine(WaitToResumeTracking(resumeConditions[0]));
+        }
     }
 
     protected override void OnDisable()

@@ -16,10 +16,12 @@ public class OutlineImageHighlighter : MonoBehaviour
         // width 3 with widthIncrease 2 tweens to 5 and back.
         if (!DOTween.IsTweening(outlineImage))
         {
-            outlineImage.DOColor(highlightColor, duration).SetLoops(loops, LoopType.Yoyo).SetTarget(outlineImage);
+            // Yoyo loops are played in pairs, so each highlight ends where it began.
+            int yoyoLoops = loops < 0 ? loops : System.Math.Max(2, loops + loops % 2);
+            outlineImage.DOColor(highlightColor, duration).SetLoops(yoyoLoops, LoopType.Yoyo).SetTarget(outlineImage);
 
             float widthIncreaseTo = (outlineImage.BorderWidth + widthIncrease);
-            DOTween.To(() => outlineImage.BorderWidth, x => outlineImage.BorderWidth = x, widthIncreaseTo, duration).SetLoops(loops, LoopType.Yoyo).SetTarget(outlineImage);
+            DOTween.To(() => outlineImage.BorderWidth, x => outlineImage.BorderWidth = x, widthIncreaseTo, duration).SetLoops(yoyoLoops, LoopType.Yoyo).SetTarget(outlineImage);
         }
     }
 }

@@ -151,11 +151,12 @@ public class PlayerFocusProvider : MonoBehaviour
             }
         }
 
-        // The teleporter is not tracked in listened, so each Listen call that reaches here adds
-        // another Teleported subscription.
+        // The teleporter is not tracked in listened, so the handler is removed before it is added,
+        // keeping one Teleported subscription however often Listen reaches here.
         var teleporter = GameObject.FindObjectOfType<VRTK_BasicTeleport>();
         if (teleporter != null)
         {
+            teleporter.Teleported -= Teleporter_Teleported;
             teleporter.Teleported += Teleporter_Teleported;
         }
     }

@@ -136,7 +136,7 @@ public class Popup : MonoBehaviour
         if (tcs != null)
         {
             // Resolves the wait with null, which ShowPopupAsync reports as -1.
-            tcs.SetResult(null);
+            ButtonSelected(null);
         }
     }
 
@@ -167,8 +167,10 @@ public class Popup : MonoBehaviour
 
     protected virtual void ButtonSelected(Button selectedButton)
     {
-        tcs.SetResult(selectedButton);
-        // Cleared so a later ClosePopup does nothing for this answer.
+        // Cleared first, so a later ClosePopup does nothing for this answer, and a wait that
+        // SetResult starts at once keeps its own source.
+        TaskCompletionSource<Button> selected = tcs;
         tcs = null;
+        selected.SetResult(selectedButton);
     }
 }

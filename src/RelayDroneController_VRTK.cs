@@ -26,7 +26,9 @@ public class RelayDroneController_VRTK : RelayDroneController
             controlCenter.SetActive(true);
             DroneViewer viewer = controlCenter.GetComponentInChildren<DroneViewer>();
             viewer.Initialize(drone);
-            // The viewer's close button releases the drone.
+            // The viewer's close button releases the drone, with one listener however often control
+            // is taken.
+            viewer.GetComponentInChildren<Button>().onClick.RemoveListener(drone.ReleaseControl);
             viewer.GetComponentInChildren<Button>().onClick.AddListener(drone.ReleaseControl);
 
             VRTKTouchpadJoystick joystick = controlCenter.GetComponentInChildren<VRTKTouchpadJoystick>();

@@ -284,6 +284,7 @@ public class SDK_PSimInputSimulator : MonoBehaviour
             {
                 // In button mode the cursor is locked only while the key is held.
                 Cursor.lockState = (Input.GetKey(mouseMovementKey) ? CursorLockMode.Locked : CursorLockMode.None);
+                Cursor.visible = Cursor.lockState != CursorLockMode.Locked;
             }
             else if (Input.GetKeyDown(mouseMovementKey))
             {

@@ -40,10 +40,12 @@ public static class Utils
         {
             myButtons[i].onClick.RemoveListener(myActions[i]);
         }
-        tcs.SetResult(selectedButton);
+        // Cleared first: SetResult can run the caller on at once, and it may start another wait.
+        TaskCompletionSource<Button> selected = tcs;
         tcs = null;
         myButtons = null;
         myActions = null;
+        selected.SetResult(selectedButton);
     }
 
 

@@ -320,6 +320,9 @@ public class CollisionDroneTests : WorkspaceTest
         Assert.True(viewer == null);
         Assert.False(drone.viewCamera.gameObject.activeSelf);
         viewer = Viewer(so);
+        viewer.gameObject.SetActive(false);
+        viewer.gameObject.SetActive(true);
+        Assert.True(drone.viewCamera.gameObject.activeSelf);
         so.Mono.Destroy();
         Frames(2);
         Assert.True(viewer == null);

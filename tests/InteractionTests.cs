@@ -107,6 +107,12 @@ public class InteractionTests : WorkspaceTest
         Frames(1);
         Assert.Null(Hand.GetComponent<VRTK_InteractGrab>().GetGrabbedObject());
         Assert.Equal(new[] { 0, 4 }, new[] { box.layer, part.layer });
+
+        // A reset builds the pointer anew, here round a custom cursor that has no collider.
+        pointer.customCursor = new GameObject("Custom");
+        pointer.ResetPointerObjects();
+        Frames(1);
+        Assert.Same(pointer.customCursor.transform, Hand.transform.Find("GrabPointer_Container/GrabPointer_HitPoint").GetChild(0));
         Assert.Empty(errors);
     }
 
@@ -137,6 +143,19 @@ public class InteractionTests : WorkspaceTest
         Assert.True(interactable.IsGrabbed());
         Frames(10);
         Assert.False(interactable.IsGrabbed());
+
+        // Let go before dropTime, the drop is cancelled, so what is grabbed next stays held.
+        Input.SetKey(KeyCode.F, false);
+        Frames(1);
+        Input.SetKey(KeyCode.F, true);
+        Frames(5);
+        Input.SetKey(KeyCode.F, false);
+        Frames(1);
+        box.transform.position += Vector3.up * 5;
+        VRTK_InteractableObject next = Cube(typeof(VRTK_InteractableObject)).GetComponent<VRTK_InteractableObject>();
+        Input.SetKey(KeyCode.F, true);
+        Frames(35);
+        Assert.True(next.IsGrabbed());
         Assert.Empty(errors);
     }
 
@@ -167,6 +186,22 @@ public class InteractionTests : WorkspaceTest
         zone.ForceUnsnap();
         string hand = HandID;
         Assert.Equal(new[] { $"RPC_IO_Grabbed {hand} Others", $"RPC_IO_Dropped {hand} Others", "RPC_IO_Snapped Zone Others", "RPC_IO_Unsnapped Zone Others" }, sent);
+
+        // The session restarts, so the box now belongs to another player: a snap its owner does not
+        // confirm is undone for the box alone, and not at all once the box has left the zone.
+        BeamNetwork.OfflineMode = false;
+        BeamNetwork.OfflineMode = true;
+        Frames(2);
+        SuperDropZone super = new GameObject("Super").AddComponent<SuperDropZone>();
+        VRTK_InteractableObject other = Cube(typeof(VRTK_InteractableObject)).GetComponent<VRTK_InteractableObject>();
+        super.ForceSnap(box);
+        super.ForceSnap(other.gameObject);
+        Frames(40);
+        Assert.False(interactable.IsInSnapDropZone());
+        Assert.True(other.IsInSnapDropZone());
+        zone.ForceSnap(box);
+        zone.ForceUnsnap();
+        Frames(40);
         Assert.Empty(errors);
     }
 
@@ -195,6 +230,15 @@ public class InteractionTests : WorkspaceTest
         Frames(1);
         Assert.True(Color.white == material.color);
         Assert.Equal(new[] { $"RPC_IO_Grabbed {HandID} Others", $"RPC_IO_Dropped {HandID} Others" }, sent);
+
+        // A pause of the transform sync that a disable cut short waits again once enabled.
+        bool owned = false;
+        transformable.GetComponent<NetworkTransformableObject>().SuspendTracking(() => owned);
+        transformable.SetActive(false);
+        transformable.SetActive(true);
+        owned = true;
+        Frames(2);
+        Assert.Equal(ViewSynchronization.UnreliableOnChange, transformable.GetComponent<BeamView>().Synchronization);
         Assert.Empty(errors);
     }
 
@@ -372,6 +416,17 @@ public class InteractionTests : WorkspaceTest
         Near(paused, rig.position);
         simulator.Resume();
         Assert.All(parts, part => Assert.True(part.enabled));
+
+        // Where looking needs a key held, the mouse turns the rig while it is held.
+        Press(KeyCode.Escape);
+        simulator.mouseMovementInput = SDK_PSimInputSimulator.MouseInputMode.RequiresButtonPress;
+        Press(KeyCode.Mouse0);
+        Input.SetKey(simulator.mouseMovementKey, true);
+        Input.SetAxis("Mouse X", 2);
+        Frames(1);
+        Input.SetAxis("Mouse X", 0);
+        Input.SetKey(simulator.mouseMovementKey, false);
+        Assert.Equal(10, rig.eulerAngles.y, 3);
         Assert.Empty(errors);
     }
 

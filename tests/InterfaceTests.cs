@@ -198,6 +198,10 @@ public class InterfaceTests : WorkspaceTest
         Frames(16);
         Assert.Equal(3f, outline.BorderWidth);
         Assert.Equal(Color.white, outline.color);
+        highlighter.loops = 1;
+        highlighter.Highlight();
+        Frames(31);
+        Assert.Equal(3f, outline.BorderWidth);
 
         GameObject texts = new GameObject("Texts");
         texts.SetActive(false);
@@ -220,6 +224,15 @@ public class InterfaceTests : WorkspaceTest
         Task<Button> select = Begin(() => Utils.SelectButton(buttons));
         Assert.Same(buttons[1], Click(select, buttons[1]));
         buttons[0].onClick.Invoke();
+        // A wait started as soon as the first ends gets the next click.
+        async Task<Button> Twice()
+        {
+            await Utils.SelectButton(buttons);
+            return await Utils.SelectButton(buttons);
+        }
+        select = Begin(Twice);
+        buttons[0].onClick.Invoke();
+        Assert.Same(buttons[1], Click(select, buttons[1]));
 
         Camera found = null;
         SceneManager.RegisterSceneBuilder("Extra", () =>
