@@ -145,17 +145,17 @@ public class GrabPointer : MonoBehaviour
 		// Event handlers are removed here, matching their addition in OnEnable, so re-enabling
 		// does not subscribe them twice.
 		DestroyPointerObjects();
-		// A held object gets its own layers back, as its release is no longer heard.
-		if (grabbedObject != null)
-		{
-			SetLayers(grabbedObject, savedLayers);
-			grabbedObject = null;
-		}
 		VRTK_InteractGrab grab = GetComponent<VRTK_InteractGrab>();
 		if (grab != null)
 		{
 			grab.ControllerStartGrabInteractableObject -= ObjectGrabbed;
 			grab.ControllerStartUngrabInteractableObject -= ObjectUngrabbed;
+		}
+		// A held object gets its own layers back, as its release is no longer heard.
+		if (grabbedObject != null)
+		{
+			SetLayers(grabbedObject, savedLayers);
+			grabbedObject = null;
 		}
 	}
 
