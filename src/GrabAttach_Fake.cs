@@ -12,8 +12,6 @@ public class GrabAttach_Fake : VRTK_BaseGrabAttach
 {
     public float dropTime;
 
-    protected Coroutine delayedDrop;
-
     protected override void Initialise()
     {
         // Not tracked and kinematic, so the grabbed object does not move with the controller.
@@ -26,17 +24,8 @@ public class GrabAttach_Fake : VRTK_BaseGrabAttach
     {
         // Started before the base grab so the timer begins this frame; the delay ends no earlier
         // than the next end of frame.
-        delayedDrop = StartCoroutine(DelayedDrop(dropTime, grabbingObject));
-        if (base.StartGrab(grabbingObject, givenGrabbedObject, givenControllerAttachPoint)) return true;
-        StopCoroutine(delayedDrop);
-        return false;
-    }
-
-    public override void StopGrab(bool applyGrabbingObjectVelocity)
-    {
-        // A release before dropTime cancels the drop, so it can't let go of what is held next.
-        StopCoroutine(delayedDrop);
-        base.StopGrab(applyGrabbingObjectVelocity);
+        StartCoroutine(DelayedDrop(dropTime, grabbingObject));
+        return base.StartGrab(grabbingObject, givenGrabbedObject, givenControllerAttachPoint);
     }
 
     protected IEnumerator DelayedDrop(float time, GameObject grabbingObject)
@@ -50,7 +39,9 @@ public class GrabAttach_Fake : VRTK_BaseGrabAttach
             t += Time.deltaTime;
             yield return null;
         }
-        // The grabbing object must have a VRTK_InteractGrab, or this throws.
-        grabbingObject.GetComponent<VRTK_InteractGrab>().ForceRelease(false);
+        // The grabbing object must have a VRTK_InteractGrab, or this throws. Only this object is
+        // let go, not one the controller took after releasing it early.
+        VRTK_InteractGrab grab = grabbingObject.GetComponent<VRTK_InteractGrab>();
+        if (grab.GetGrabbedObject() == gameObject) grab.ForceRelease(false);
     }
 }

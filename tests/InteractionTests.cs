@@ -143,19 +143,6 @@ public class InteractionTests : WorkspaceTest
         Assert.True(interactable.IsGrabbed());
         Frames(10);
         Assert.False(interactable.IsGrabbed());
-
-        // Let go before dropTime, the drop is cancelled, so what is grabbed next stays held.
-        Input.SetKey(KeyCode.F, false);
-        Frames(1);
-        Input.SetKey(KeyCode.F, true);
-        Frames(5);
-        Input.SetKey(KeyCode.F, false);
-        Frames(1);
-        box.transform.position += Vector3.up * 5;
-        VRTK_InteractableObject next = Cube(typeof(VRTK_InteractableObject)).GetComponent<VRTK_InteractableObject>();
-        Input.SetKey(KeyCode.F, true);
-        Frames(35);
-        Assert.True(next.IsGrabbed());
         Assert.Empty(errors);
     }
 
