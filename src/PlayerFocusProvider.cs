@@ -83,7 +83,7 @@ public class PlayerFocusProvider : MonoBehaviour
     {
         if (instance != null && instance != this)
         {
-            Destroy(this.gameObject);
+            Destroy(gameObject);
             return;
         }
         instance = this;
@@ -118,35 +118,35 @@ public class PlayerFocusProvider : MonoBehaviour
         {
             if (hand != null)
             {
-                var cn = hand.GetComponentInChildren<VRTK_ControllerEvents>();
-                if (cn != null)
+                var controllerEvents = hand.GetComponentInChildren<VRTK_ControllerEvents>();
+                if (controllerEvents != null)
                 {
                     // A controller already in the list means Listen ran before; it stops so no
                     // handler is subscribed twice.
-                    if (listened.Contains(cn))
+                    if (listened.Contains(controllerEvents))
                     {
                         return;
                     }
                     // Focus toggles on release (false), unfocus buttons act on press (true).
-                    cn.SubscribeToButtonAliasEvent(focusButton, false, OnFocusButtonReleased);
+                    controllerEvents.SubscribeToButtonAliasEvent(focusButton, false, OnFocusButtonReleased);
                     foreach (var button in unfocusButtons)
                     {
-                        cn.SubscribeToButtonAliasEvent(button, true, OnUnfocusButtonPressed);
+                        controllerEvents.SubscribeToButtonAliasEvent(button, true, OnUnfocusButtonPressed);
                     }
 
-                    var grab = cn.GetComponentInChildren<VRTK_InteractGrab>();
+                    var grab = controllerEvents.GetComponentInChildren<VRTK_InteractGrab>();
                     if (grab != null)
                     {
                         grab.ControllerGrabInteractableObject += Grab_ControllerGrabInteractableObject;
                     }
 
-                    var trans = cn.GetComponentInChildren<InteractTransform>();
+                    var trans = controllerEvents.GetComponentInChildren<InteractTransform>();
                     if (trans != null)
                     {
                         trans.ControllerSelectInteractableObject += Transform_ControllerSelectInteractableObject;
                     }
 
-                    listened.Add(cn);
+                    listened.Add(controllerEvents);
                 }
             }
         }
@@ -164,31 +164,31 @@ public class PlayerFocusProvider : MonoBehaviour
     protected virtual void Unlisten()
     {
         // Iterates over a copy because entries are removed from listened inside the loop.
-        List<VRTK_ControllerEvents> listy = new List<VRTK_ControllerEvents>(listened);
-        for (int i = 0; i < listy.Count; i++)
+        List<VRTK_ControllerEvents> listenedCopy = new List<VRTK_ControllerEvents>(listened);
+        for (int i = 0; i < listenedCopy.Count; i++)
         {
-            var cn = listy[i];
-            if (cn != null)
+            var controllerEvents = listenedCopy[i];
+            if (controllerEvents != null)
             {
-                cn.UnsubscribeToButtonAliasEvent(focusButton, false, OnFocusButtonReleased);
+                controllerEvents.UnsubscribeToButtonAliasEvent(focusButton, false, OnFocusButtonReleased);
                 foreach (var button in unfocusButtons)
                 {
-                    cn.UnsubscribeToButtonAliasEvent(button, true, OnUnfocusButtonPressed);
+                    controllerEvents.UnsubscribeToButtonAliasEvent(button, true, OnUnfocusButtonPressed);
                 }
 
-                var grab = cn.GetComponentInChildren<VRTK_InteractGrab>();
+                var grab = controllerEvents.GetComponentInChildren<VRTK_InteractGrab>();
                 if (grab != null)
                 {
                     grab.ControllerGrabInteractableObject -= Grab_ControllerGrabInteractableObject;
                 }
 
-                var trans = cn.GetComponentInChildren<InteractTransform>();
+                var trans = controllerEvents.GetComponentInChildren<InteractTransform>();
                 if (trans != null)
                 {
                     trans.ControllerSelectInteractableObject -= Transform_ControllerSelectInteractableObject;
                 }
 
-                listened.Remove(cn);
+                listened.Remove(controllerEvents);
             }
         }
 
@@ -257,7 +257,7 @@ public class PlayerFocusProvider : MonoBehaviour
         }
     }
 
-    protected virtual ControllerFocusHandler GetCurrentFocus(object sender, VRTK.ControllerInteractionEventArgs e)
+    protected virtual ControllerFocusHandler GetCurrentFocus(object sender, ControllerInteractionEventArgs e)
     {
         if (sender is VRTK_ControllerEvents)
         {
@@ -308,10 +308,10 @@ public class PlayerFocusProvider : MonoBehaviour
         var inter = controller.GetComponent<InteractTransform>();
         if (inter != null)
         {
-            var trans = inter.GetSelectedObject();
-            if (trans != null)
+            var selected = inter.GetSelectedObject();
+            if (selected != null)
             {
-                var focus = GetObjectFocusHandler(trans);
+                var focus = GetObjectFocusHandler(selected);
                 if (focus != null && focus.focusIfTransforming)
                 {
                     return focus;
@@ -326,10 +326,10 @@ public class PlayerFocusProvider : MonoBehaviour
         var inter = controller.GetComponent<VRTK_InteractTouch>();
         if (inter != null)
         {
-            var trans = inter.GetTouchedObject();
-            if (trans != null)
+            var touched = inter.GetTouchedObject();
+            if (touched != null)
             {
-                var focus = GetObjectFocusHandler(trans);
+                var focus = GetObjectFocusHandler(touched);
                 if (focus != null && focus.focusIfTouching)
                 {
                     return focus;
@@ -345,11 +345,11 @@ public class PlayerFocusProvider : MonoBehaviour
         if (point != null && point.pointerEventData != null)
         {
             // Returns the first hovered object with a handler that allows UI-hover focus.
-            foreach (var trans in point.pointerEventData.hovered)
+            foreach (var hovered in point.pointerEventData.hovered)
             {
-                if (trans != null)
+                if (hovered != null)
                 {
-                    var focus = GetObjectFocusHandler(trans);
+                    var focus = GetObjectFocusHandler(hovered);
                     if (focus != null && focus.focusIfUIHovering)
                     {
                         return focus;
@@ -366,10 +366,10 @@ public class PlayerFocusProvider : MonoBehaviour
         {
             // Searches upward, so a child hit by a pointer or touch finds the handler on an
             // ancestor.
-            var inter = gameObject.GetComponentInParent<ControllerFocusHandler>();
-            if (inter != null)
+            var handler = gameObject.GetComponentInParent<ControllerFocusHandler>();
+            if (handler != null)
             {
-                return inter;
+                return handler;
             }
         }
 

@@ -37,10 +37,10 @@ public class Popup : MonoBehaviour
     {
         GameObject popUpObject = Resources.Load<GameObject>(resourcesPath);
         Popup popup = GameObject.Instantiate(popUpObject).GetComponentInChildren<Popup>();
-        int input = await popup.ShowPopupAsync(title, message, buttons);
+        int selected = await popup.ShowPopupAsync(title, message, buttons);
         // Each spawned popup is destroyed once answered.
         Destroy(popup.gameObject);
-        return input;
+        return selected;
     }
 
     private void Awake()
@@ -169,8 +169,8 @@ public class Popup : MonoBehaviour
     {
         // Cleared first, so a later ClosePopup does nothing for this answer, and a wait that
         // SetResult starts at once keeps its own source.
-        TaskCompletionSource<Button> selected = tcs;
+        TaskCompletionSource<Button> source = tcs;
         tcs = null;
-        selected.SetResult(selectedButton);
+        source.SetResult(selectedButton);
     }
 }

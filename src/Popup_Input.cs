@@ -138,8 +138,8 @@ public class Popup_Input : MonoBehaviour
     private void ButtonSelected(Button selectedButton)
     {
         // Cleared first: SetResult can run ShowPopup on at once, which sets a new source after a blank submit.
-        TaskCompletionSource<Button> selected = tcs;
+        TaskCompletionSource<Button> source = tcs;
         tcs = null;
-        selected.SetResult(selectedButton);
+        source.SetResult(selectedButton);
     }
 }

@@ -41,11 +41,11 @@ public static class Utils
             myButtons[i].onClick.RemoveListener(myActions[i]);
         }
         // Cleared first: SetResult can run the caller on at once, and it may start another wait.
-        TaskCompletionSource<Button> selected = tcs;
+        TaskCompletionSource<Button> source = tcs;
         tcs = null;
         myButtons = null;
         myActions = null;
-        selected.SetResult(selectedButton);
+        source.SetResult(selectedButton);
     }
 
 
@@ -59,8 +59,7 @@ public static class Utils
             await Task.Yield();
         }
         // The search includes inactive objects in the loaded scene.
-        T rtnComponetn = SharedMethods.FindEvenInactiveComponentInScene<T>(SceneManager.GetSceneByName(sceneName));
-        return rtnComponetn;
+        return SharedMethods.FindEvenInactiveComponentInScene<T>(SceneManager.GetSceneByName(sceneName));
     }
 
 }
