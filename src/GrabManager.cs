@@ -206,7 +206,7 @@ public class GrabManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Grab the input weld.
+    /// Grab the input transform.
     /// Usually the inputted transform is the result of raycasting a controller.
     /// </summary>
     void GrabObject(Transform _selection)

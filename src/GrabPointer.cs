@@ -189,7 +189,7 @@ public class GrabPointer : MonoBehaviour
 		//Create the Container
 		if (actualContainer == null)
 		{
-			actualContainer = new GameObject(N("Container"));
+			actualContainer = new GameObject(ObjectName("Container"));
 			actualContainer.transform.SetParent(this.transform);
 			actualContainer.transform.localPosition = Vector3.zero;
 			actualContainer.transform.localRotation = Quaternion.identity;
@@ -208,7 +208,7 @@ public class GrabPointer : MonoBehaviour
 		{
 			// The hit point is moved along the container's local z to the ray distance, and the
 			// cursor rides on it as a child.
-			actualHitPoint = new GameObject(N("HitPoint"));
+			actualHitPoint = new GameObject(ObjectName("HitPoint"));
 			actualHitPoint.transform.SetParent(actualContainer.transform);
 			if (customCursor != null)
 			{
@@ -240,7 +240,7 @@ public class GrabPointer : MonoBehaviour
 			SetLayers(actualCursor, LayerMask.NameToLayer("Ignore Raycast"));
 			SetupMaterialRenderer(actualCursor);
 
-			actualCursor.transform.name = N("Cursor");
+			actualCursor.transform.name = ObjectName("Cursor");
 			actualCursor.transform.SetParent(actualHitPoint.transform);
 		}
 	}
@@ -260,7 +260,7 @@ public class GrabPointer : MonoBehaviour
 			actualTracer.layer = LayerMask.NameToLayer("Ignore Raycast");
 			SetupMaterialRenderer(actualTracer);
 
-			actualTracer.transform.name = N("Tracer");
+			actualTracer.transform.name = ObjectName("Tracer");
 			actualTracer.transform.SetParent(actualContainer.transform);
 		}
 	}
@@ -277,19 +277,19 @@ public class GrabPointer : MonoBehaviour
 	/// </summary>
 	protected virtual void CreateObjectInteractor()
 	{
-		objectInteractor = new GameObject(N("ObjectInteractor"));
+		objectInteractor = new GameObject(ObjectName("ObjectInteractor"));
 		objectInteractor.transform.SetParent(this.transform);
 		objectInteractor.transform.localPosition = Vector3.zero;
 		objectInteractor.layer = LayerMask.NameToLayer("Ignore Raycast");
 
-		objectInteractorCollider = new GameObject(N("ObjectInteractor_Collider"));
+		objectInteractorCollider = new GameObject(ObjectName("ObjectInteractor_Collider"));
 		objectInteractorCollider.transform.SetParent(objectInteractor.transform);
 		objectInteractorCollider.transform.localPosition = Vector3.zero;
 		objectInteractorCollider.layer = LayerMask.NameToLayer("Ignore Raycast");
 		SphereCollider objectInteractorColliderCollider = objectInteractorCollider.AddComponent<SphereCollider>();
 		objectInteractorColliderCollider.isTrigger = true;
 
-		objectInteractorAttachPoint = new GameObject(N("ObjectInteractor_AttachPoint"));
+		objectInteractorAttachPoint = new GameObject(ObjectName("ObjectInteractor_AttachPoint"));
 		objectInteractorAttachPoint.transform.SetParent(objectInteractor.transform);
 		objectInteractorAttachPoint.transform.localPosition = Vector3.zero;
 		objectInteractorAttachPoint.layer = LayerMask.NameToLayer("Ignore Raycast");
@@ -301,7 +301,7 @@ public class GrabPointer : MonoBehaviour
 		objectInteractorAttachBody.collisionDetectionMode = CollisionDetectionMode.ContinuousSpeculative;
 	}
 
-	protected virtual string N(string name)
+	protected virtual string ObjectName(string name)
 	{
 		return "GrabPointer_" + name;
 	}
@@ -368,8 +368,8 @@ public class GrabPointer : MonoBehaviour
 				// The tracer cube is centred just short of half the length and scaled to the
 				// length minus a fractional offset. For tracerLength 0.25 and offset 0.01, the
 				// centre is at about 0.124994 and the depth is 0.2475.
-				float dimensions = tracerLength / 2.0001f;
-				actualTracer.transform.localPosition = Vector3.forward * dimensions;
+				float tracerPosition = tracerLength / 2.0001f;
+				actualTracer.transform.localPosition = Vector3.forward * tracerPosition;
 				actualTracer.transform.localScale = new Vector3(scaleFactor, scaleFactor, tracerLength - (tracerLengthOffset * tracerLength));
 			}
 
@@ -505,7 +505,7 @@ public class GrabPointer : MonoBehaviour
 			if (newLayers.TryGetValue(transforms[i].gameObject, out newLayer))
 			{
 				// Objects with no saved entry keep their current layer.
-				transforms[i].gameObject.layer = (int)newLayer;
+				transforms[i].gameObject.layer = newLayer;
 			}
 		}
 	}

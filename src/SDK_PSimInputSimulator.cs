@@ -364,30 +364,30 @@ public class SDK_PSimInputSimulator : MonoBehaviour
         if (IsAcceptingMouseInput())
         {
             //Horizontal movement rotation of head
-            Vector3 localEuler = transform.localRotation.eulerAngles;
+            Vector3 euler = transform.localRotation.eulerAngles;
 
-            localEuler.y += (mouseDelta * playerRotationMultiplier).x;
+            euler.y += (mouseDelta * playerRotationMultiplier).x;
 
-            transform.localRotation = Quaternion.Euler(localEuler);
+            transform.localRotation = Quaternion.Euler(euler);
 
             //Vertical movement rotation of head
-            localEuler = head.rotation.eulerAngles;
+            euler = head.rotation.eulerAngles;
 
             // eulerAngles runs from 0 to 360; this maps e.g. 350 to -10 so the range check works.
-            if (localEuler.x > 180)
+            if (euler.x > 180)
             {
-                localEuler.x -= 360;
+                euler.x -= 360;
             }
 
             // Pitch changes only inside ±80, and the clamp to ±79 keeps it there for the next
             // frame. A pitch already outside that range stays frozen. Moving the mouse up gives a
             // negative x, which looks up.
-            if (localEuler.x < 80 && localEuler.x > -80)
+            if (euler.x < 80 && euler.x > -80)
             {
-                localEuler.x += (mouseDelta * playerRotationMultiplier).y * -1;
-                localEuler.x = Mathf.Clamp(localEuler.x, -79, 79);
+                euler.x += (mouseDelta * playerRotationMultiplier).y * -1;
+                euler.x = Mathf.Clamp(euler.x, -79, 79);
 
-                head.rotation = Quaternion.Euler(localEuler);
+                head.rotation = Quaternion.Euler(euler);
             }
         }
     }
