@@ -76,7 +76,7 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
 
     #endregion
 
-    #region BeamTransferOwnershipCallback implementation
+    #region IOnBeamViewOwnerChange implementation
     public void OnOwnerChange(Player newOwner, Player previousOwner) {
         if (debugging) {
             Debug.Log(name + " - Ownership Changed", this);

@@ -11,7 +11,7 @@ using BeamNetworking;
 /// </summary>
 public class RelayNetworkPlayer : MonoBehaviourBeamCallbacks
 {
-    public static new string userIDKey = "userID";
+    public static string userIDKey = "userID";
     public string userID;
     public static string tshirtColorKey = "tshirtColor";
     public Color tshirtColor;
@@ -38,7 +38,7 @@ public class RelayNetworkPlayer : MonoBehaviourBeamCallbacks
             RelayWorkspaceUIManager.instance.NetworkProjectChanged += OnNetworkProjectChanged;
             networkProjectLoaded = (RelayProject p) => OnNetworkProjectLoaded();
             RelayWorkspaceUIManager.instance.NetworkProjectLoaded += networkProjectLoaded;
-            nameplate.gameObject.SetActive(false);
+            nameplate.SetActive(false);
         }
         GetUserInfo(beamView.Owner.CustomProperties);
         masterIndicator.SetActive(BeamNetwork.MasterClient == beamView.Owner);

@@ -29,8 +29,8 @@ public class RelayNetworkUserManager : NetworkUserManager
     {
         if (localUser != null)
         {
-            localUser.gameObject.transform.position = pos;
-            localUser.gameObject.transform.rotation = rot;
+            localUser.transform.position = pos;
+            localUser.transform.rotation = rot;
         }
         UnityEngine.Object.FindObjectOfType<VRTK_BasicTeleport>().ForceTeleport(pos, rot);
     }
