@@ -218,8 +218,7 @@ public class RelayProject
             BinaryFormatter formatter = new BinaryFormatter { Binder = new BeamNetworking.KnownTypesBinder() };
             using (var fileStream = File.OpenRead(scenePath))
             {
-                RelayScene relayScene = (RelayScene)formatter.Deserialize(fileStream);
-                return relayScene;
+                return (RelayScene)formatter.Deserialize(fileStream);
             }
         }
         catch(Exception e)

@@ -370,15 +370,7 @@ public class RelaySceneManager : MonoBehaviourBeamCallbacks
 
     public RelayModel GetLoadedModel(string modelName)
     {
-        RelayModel returnedModel = loadedModels.Find(m => m.name == modelName);
-        if(returnedModel != null) 
-        { 
-            return returnedModel;
-        }
-        else
-        {
-            return null;
-        }
+        return loadedModels.Find(m => m.name == modelName);
     }
     
     /// <summary>

@@ -126,28 +126,28 @@ public class RelaySceneObjectMono_Model : RelaySceneObjectMono
             }
         }
 
-        SkinnedMeshRenderer[] skinnedMeshFilters = model.GetComponentsInChildren<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer[] skinnedMeshRenderers = model.GetComponentsInChildren<SkinnedMeshRenderer>();
 
-        foreach (SkinnedMeshRenderer meshFilter in skinnedMeshFilters)
+        foreach (SkinnedMeshRenderer skinnedMeshRenderer in skinnedMeshRenderers)
         {
             if (combineSubmeshes)
             {
                 // Skinned meshes are read through sharedMesh in their bind pose, so animation does
                 // not move the collider.
-                for (int i = 0; i < meshFilter.sharedMesh.subMeshCount; i++)
+                for (int i = 0; i < skinnedMeshRenderer.sharedMesh.subMeshCount; i++)
                 {
                     CombineInstance ci = new CombineInstance();
-                    ci.mesh = meshFilter.sharedMesh;
+                    ci.mesh = skinnedMeshRenderer.sharedMesh;
                     ci.subMeshIndex = i;
-                    ci.transform = transform.worldToLocalMatrix * meshFilter.transform.localToWorldMatrix;
+                    ci.transform = transform.worldToLocalMatrix * skinnedMeshRenderer.transform.localToWorldMatrix;
                     combine.Add(ci);
                 }
             }
             else
             {
                 CombineInstance ci = new CombineInstance();
-                ci.mesh = meshFilter.sharedMesh;
-                ci.transform = transform.worldToLocalMatrix * meshFilter.transform.localToWorldMatrix;
+                ci.mesh = skinnedMeshRenderer.sharedMesh;
+                ci.transform = transform.worldToLocalMatrix * skinnedMeshRenderer.transform.localToWorldMatrix;
                 combine.Add(ci);
             }
         }

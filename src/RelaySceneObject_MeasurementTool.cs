@@ -24,8 +24,8 @@ public class RelaySceneObject_MeasurementTool : RelaySceneObject
         {
             if (base.Dirty) return true;
             MeasurementTool tool = mono.GetComponent<MeasurementTool>();
-            if (!this.p0.Equals(tool.endpoints[0].transform, true)) return true;
-            if (!this.p1.Equals(tool.endpoints[1].transform, true)) return true;
+            if (!p0.Equals(tool.endpoints[0].transform, true)) return true;
+            if (!p1.Equals(tool.endpoints[1].transform, true)) return true;
             return false;
         }
     }
