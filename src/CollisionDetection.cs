@@ -17,7 +17,7 @@ public class CollisionDetection : MonoBehaviour
     public Color secondaryColliderColor;
 
     /// <summary>
-    /// The setter refreshes only this part; neighbours keep their colours until their own update.
+    /// The setter refreshes this part's highlight, and with it those of its non-detecting neighbours.
     /// </summary>
     public virtual bool Detect
     {

@@ -301,8 +301,8 @@ public class CollisionDetector : MonoBehaviour
         if (IsColliding())
         {
             // Released and colliding, the marker and its parts take the collision colours. Held,
-            // the marker falls back to the touch or default colour, and parts that no marker holds
-            // are cleared.
+            // the marker falls back to the touch or default colour, and parts that no released marker
+            // touches are cleared.
             if (!IsGrabbed())
             {
                 HighlightColliding();

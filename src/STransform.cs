@@ -131,7 +131,7 @@ public class STransform
                 return false;
             }
 
-            // Scale reuses the position tolerance, about 0.00995 per unit of squared difference.
+            // Scale reuses the position tolerance, so it too allows a difference of about 0.00995.
             if ((Scale - otherTransform.Scale).sqrMagnitude > sqrPositionTollerance)
             {
                 return false;
