@@ -184,9 +184,7 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
                     unsnapCoroutine = StartCoroutine(WaitForSnapConfirmation());
                 }
                 else {
-                    SuperDropZone superDropZone = snapZone as SuperDropZone;
-                    if (superDropZone != null) superDropZone.ForceUnsnap(interactableObject);
-                    else snapZone.ForceUnsnap();
+                    Unsnap(snapZone);
                     // Moves the object back to the zone the owner reported.
                     networkDropZone.ForceSnap(interactableObject.gameObject);
                 }
@@ -251,9 +249,7 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
                 // Any other zone holding the object locally is released before snapping to the
                 // owner's zone.
                 if (localDropZone != null && localDropZone != networkDropZone) {
-                    SuperDropZone superDropZone = localDropZone as SuperDropZone;
-                    if (superDropZone != null) superDropZone.ForceUnsnap(interactableObject);
-                    else localDropZone.ForceUnsnap();
+                    Unsnap(localDropZone);
                 }
             }
             networkDropZone.ForceSnap(gameObject);
@@ -270,9 +266,7 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
             if (interactableObject.IsInSnapDropZone()) {
                 localDropZone = interactableObject.GetStoredSnapDropZone();
                 if (localDropZone != null) {
-                    SuperDropZone superDropZone = localDropZone as SuperDropZone;
-                    if (superDropZone != null) superDropZone.ForceUnsnap(interactableObject);
-                    else localDropZone.ForceUnsnap();
+                    Unsnap(localDropZone);
                 }
             }
             // Clearing it means a later local snap waits for confirmation again.
@@ -324,8 +318,13 @@ public class IOView : MonoBehaviourBeam, IOnBeamViewOwnerChange, IBeamViewCallba
         // Runs only if no snap RPC stopped this coroutine. An object that already left the zone
         // has nothing to undo.
         VRTK_SnapDropZone snapZone = interactableObject.GetStoredSnapDropZone();
-        SuperDropZone superDropZone = snapZone as SuperDropZone;
+        if (snapZone != null) Unsnap(snapZone);
+    }
+
+    // A SuperDropZone holds several objects, so only this one is taken out of it.
+    private void Unsnap(VRTK_SnapDropZone zone) {
+        SuperDropZone superDropZone = zone as SuperDropZone;
         if (superDropZone != null) superDropZone.ForceUnsnap(interactableObject);
-        else if (snapZone != null) snapZone.ForceUnsnap();
+        else zone.ForceUnsnap();
     }
 }
