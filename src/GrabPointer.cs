@@ -154,8 +154,7 @@ public class GrabPointer : MonoBehaviour
 		// A held object gets its own layers back, as its release is no longer heard.
 		if (grabbedObject != null)
 		{
-			SetLayers(grabbedObject, savedLayers);
-			grabbedObject = null;
+			ForgetGrabbedObject();
 		}
 	}
 
@@ -451,11 +450,17 @@ public class GrabPointer : MonoBehaviour
 		// ungrab events leave the saved state untouched.
 		if (e.target == grabbedObject)
 		{
-			SetLayers(grabbedObject, savedLayers);
-			grabbedObject = null;
-			grabbed = false;
-			savedLayers = null;
+			ForgetGrabbedObject();
 		}
+	}
+
+	// Gives the held object its own layers back and drops what was saved at its grab.
+	protected virtual void ForgetGrabbedObject()
+	{
+		SetLayers(grabbedObject, savedLayers);
+		grabbedObject = null;
+		grabbed = false;
+		savedLayers = null;
 	}
 
 	protected virtual void UpdateObjectLayers()
